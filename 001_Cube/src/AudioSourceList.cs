@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using UnityEngine;
+using BraneZa.Scriptables;
+
+public class AudioSourceList
+{
+    private List<AudioSource> _audioSources;
+    private int _audioSourceCount;
+    private int _audioSourceIndex;
+    private readonly ScriptableValueFloat volume;
+    private readonly ScriptableValueBool isMuted;
+
+    private List<AudioClip> unduplicatableSoundsStartedThisFrame = new List<AudioClip>();
+    /// <summary>
+    /// Subscribes to the volume and mute settings, so later changes reach every pooled source.
+    /// </summary>
+    public AudioSourceList(int audioSourceCount, Transform parent, ScriptableValueFloat volume, ScriptableValueBool isMuted)
+    {
+        this.volume = volume;
+        volume.OnValueUpdated += UpdateVolume;
+
+        this.isMuted = isMuted;
+        isMuted.OnValueUpdated += UpdateMute;
+
+        _audioSourceCount = audioSourceCount;
+        _audioSources = CreateNewAudioSources(audioSourceCount, parent);
+    }
+
+    public void ClearUnduplicatableSoundsList()
+    {
+        unduplicatableSoundsStartedThisFrame.Clear();
+    }
+
+    private List<AudioSource> CreateNewAudioSources(int sourceCount, Transform parent)
+    {
+        List<AudioSource> newSourceList = new List<AudioSource>();
+        for (int i = 0; i < sourceCount; i++)
+        {
+            GameObject audioSourceObject = new GameObject("AudioSource " + i);
+            audioSourceObject.transform.parent = parent;
+            AudioSource source = audioSourceObject.AddComponent<AudioSource>();
+            // New sources take the current volume, but mute is only applied when the mute setting
+            // next changes.
+            source.volume = volume;
+            newSourceList.Add(source);
+        }
+        return newSourceList;
+    }
+
+    private void UpdateVolume<ScriptableValueFloat>(ScriptableValueFloat value)
+    {
+        SetAudioVolume(volume);
+    }
+
+    private void SetAudioVolume(float volume)
+    {
+        foreach (AudioSource source in _audioSources)
+        {
+            source.volume = volume;
+        }
+    }
+
+    private void UpdateMute<ScriptableValueBool>(ScriptableValueBool value)
+    {
+        SetMute(isMuted);
+    }
+
+    private void SetMute(bool isMuted)
+    {
+        foreach (AudioSource source in _audioSources)
+        {
+            source.mute = isMuted;
+        }
+    }
+
+    /// <summary>
+    /// The check for a playing clip comes first; the same-frame list is used only when duplicates
+    /// are allowed.
+    /// </summary>
+    public void PlayAudioClip(AudioClip clipToPlay, bool loop = false, Transform newParent = null, bool allowDuplicates = true, bool allowSameFrameDuplicates = true)
+    {
+        if (!allowDuplicates)
+        {
+            foreach (AudioSource source in _audioSources)
+            {
+                if (source.isPlaying && source.clip == clipToPlay)
+                {
+                    return;
+                }
+            }
+        }
+        else if (!allowSameFrameDuplicates)
+        {
+            if (unduplicatableSoundsStartedThisFrame.Contains(clipToPlay))
+            {
+                return;
+            }
+            unduplicatableSoundsStartedThisFrame.Add(clipToPlay);
+        }
+
+
+        AudioSource audioSource = GetNextAudioSource();
+        if (newParent != null)
+        {
+            audioSource.transform.parent = newParent;
+        }
+        audioSource.clip = clipToPlay;
+        audioSource.loop = loop;
+        audioSource.Play();
+    }
+
+    /// <summary>
+    /// Hands out the sources in turn, so a new sound can cut off the oldest one; a count of zero
+    /// makes the modulo throw.
+    /// </summary>
+    private AudioSource GetNextAudioSource()
+    {
+        AudioSource source = _audioSources[_audioSourceIndex % _audioSourceCount];
+        _audioSourceIndex++;
+        return source;
+    }
+}

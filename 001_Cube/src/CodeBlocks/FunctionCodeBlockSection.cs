@@ -1,0 +1,48 @@
+using Cube;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Linq;
+
+namespace CodeBlocks
+{
+    public class FunctionCodeBlockSection : MonoBehaviour
+    {
+        public int functionNumber;
+        public CodeBlockLibraryPanel libraryPanel;
+        public Image crossImage;
+        public bool isDraggable = true; //Can be dragged if from open console
+        [SerializeField] internal InputField inputField;
+
+        public CodeBlockHolder slotHolder;
+
+        /// <summary>
+        /// Copies the new name to every function section, so all views of a function show the same
+        /// name.
+        /// </summary>
+        public void FunctionNameChanged()
+        {
+            string nameString = inputField.text;
+            FunctionCodeBlockSection[] functionsArray = FindObjectsOfType<FunctionCodeBlockSection>();
+            foreach (FunctionCodeBlockSection section in functionsArray)
+            {
+                section.inputField.text = nameString;
+            }
+        }
+
+        /// <summary>
+        /// Returns this function's blocks to the library, then destroys every function section in
+        /// the scene, not only this one.
+        /// </summary>
+        public void DeleteFunction()
+        {
+            slotHolder.ReturnBlocksToLibrary();
+            FunctionCodeBlockSection[] functionsArray = FindObjectsOfType<FunctionCodeBlockSection>();
+            foreach (FunctionCodeBlockSection section in functionsArray.ToList())
+            {
+                Destroy(section.gameObject);
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,22 @@
+public class RotateRight : Command
+{
+    private IRotatable _rotatable;
+
+    public RotateRight(IRotatable rotatable)
+    {
+        _rotatable = rotatable;
+    }
+
+    public override void Execute()
+    {
+        _rotatable.Rotate(Direction.Right);
+    }
+
+    /// <summary>
+    /// Undoes the turn by turning the other way.
+    /// </summary>
+    public override void Reverse()
+    {
+        _rotatable.Rotate(Direction.Left);
+    }
+}
