@@ -352,55 +352,55 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if ((object) obj.GetType() != (object) typeof (BlockModel))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (BlockModel), obj.GetType());
     BlockTypes blockType = obj.BlockType;
-    // Air is the default and is omitted. A reader that sees no field 1 keeps whatever BlockType
+    // Empty is the default and is omitted. A reader that sees no field 1 keeps whatever BlockType
     // the instance already had.
-    if (blockType != BlockTypes.Air)
+    if (blockType != BlockTypes.Empty)
     {
       ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
       // Wire numbers are assigned case by case, not taken from the enum's underlying values. The
       // mapping here must match the read switch exactly.
       switch (blockType)
       {
-        case BlockTypes.Air:
+        case BlockTypes.Empty:
           ProtoWriter.WriteInt32(0, dest);
           break;
-        case BlockTypes.Empty:
+        case BlockTypes.CubePlatform:
           ProtoWriter.WriteInt32(1, dest);
           break;
-        case BlockTypes.Full:
+        case BlockTypes.Bomb:
           ProtoWriter.WriteInt32(2, dest);
           break;
-        case BlockTypes.QuarterHorizontal:
+        case BlockTypes.RobotPlatform:
           ProtoWriter.WriteInt32(3, dest);
           break;
-        case BlockTypes.QuarterHorizontalVert:
+        case BlockTypes.MovableCube:
           ProtoWriter.WriteInt32(4, dest);
           break;
-        case BlockTypes.Slope1x1:
+        case BlockTypes.DONOTUSE1:
           ProtoWriter.WriteInt32(5, dest);
           break;
-        case BlockTypes.Slope1x1y:
+        case BlockTypes.DONOTUSE2:
           ProtoWriter.WriteInt32(6, dest);
           break;
-        case BlockTypes.Slope1x4:
+        case BlockTypes.DONOTUSE3:
           ProtoWriter.WriteInt32(7, dest);
           break;
-        case BlockTypes.Slope2x1:
+        case BlockTypes.DONOTUSE4:
           ProtoWriter.WriteInt32(8, dest);
           break;
-        case BlockTypes.Slope2x2:
+        case BlockTypes.DONOTUSE5:
           ProtoWriter.WriteInt32(9, dest);
           break;
-        case BlockTypes.Slope2x3:
+        case BlockTypes.DONOTUSE6:
           ProtoWriter.WriteInt32(10, dest);
           break;
-        case BlockTypes.Slope2x4:
+        case BlockTypes.RedRobotPlatform:
           ProtoWriter.WriteInt32(11, dest);
           break;
-        case BlockTypes.Slope3x2:
+        case BlockTypes.GreenRobotPlatform:
           ProtoWriter.WriteInt32(12, dest);
           break;
-        case BlockTypes.Slope4x4:
+        case BlockTypes.BlueRobotPlatform:
           ProtoWriter.WriteInt32(13, dest);
           break;
         default:
@@ -447,7 +447,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   private static BlockModel Read(BlockModel obj, ProtoReader source)
   {
     // This local holds only the decoded value. It is not the model's current BlockType.
-    BlockTypes blockType = BlockTypes.Air;
+    BlockTypes blockType = BlockTypes.Empty;
     int fieldNumber;
     while ((fieldNumber = source.ReadFieldHeader()) > 0)
     {
@@ -461,52 +461,52 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
             obj = instance;
           }
           BlockModel typeTarget = obj;
-          // This mapping must mirror the one in Write. For example, wire 5 becomes Slope1x1 and
-          // wire 13 becomes Slope4x4.
+          // This mapping must mirror the one in Write. For example, wire 5 becomes DONOTUSE1 and
+          // wire 13 becomes BlueRobotPlatform.
           int value = source.ReadInt32();
           switch (value)
           {
             case 0:
-              blockType = BlockTypes.Air;
-              break;
-            case 1:
               blockType = BlockTypes.Empty;
               break;
+            case 1:
+              blockType = BlockTypes.CubePlatform;
+              break;
             case 2:
-              blockType = BlockTypes.Full;
+              blockType = BlockTypes.Bomb;
               break;
             case 3:
-              blockType = BlockTypes.QuarterHorizontal;
+              blockType = BlockTypes.RobotPlatform;
               break;
             case 4:
-              blockType = BlockTypes.QuarterHorizontalVert;
+              blockType = BlockTypes.MovableCube;
               break;
             case 5:
-              blockType = BlockTypes.Slope1x1;
+              blockType = BlockTypes.DONOTUSE1;
               break;
             case 6:
-              blockType = BlockTypes.Slope1x1y;
+              blockType = BlockTypes.DONOTUSE2;
               break;
             case 7:
-              blockType = BlockTypes.Slope1x4;
+              blockType = BlockTypes.DONOTUSE3;
               break;
             case 8:
-              blockType = BlockTypes.Slope2x1;
+              blockType = BlockTypes.DONOTUSE4;
               break;
             case 9:
-              blockType = BlockTypes.Slope2x2;
+              blockType = BlockTypes.DONOTUSE5;
               break;
             case 10:
-              blockType = BlockTypes.Slope2x3;
+              blockType = BlockTypes.DONOTUSE6;
               break;
             case 11:
-              blockType = BlockTypes.Slope2x4;
+              blockType = BlockTypes.RedRobotPlatform;
               break;
             case 12:
-              blockType = BlockTypes.Slope3x2;
+              blockType = BlockTypes.GreenRobotPlatform;
               break;
             case 13:
-              blockType = BlockTypes.Slope4x4;
+              blockType = BlockTypes.BlueRobotPlatform;
               break;
             default:
               // Any value outside 0 to 13, such as 14, throws through the reader.
@@ -594,56 +594,56 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if ((object) obj.GetType() != (object) typeof (SurfaceModel))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (SurfaceModel), obj.GetType());
     SurfaceTypes surfaceType = obj.SurfaceType;
-    // Missing maps to wire 0 and is omitted. A surface with only defaults becomes an empty
+    // Empty maps to wire 0 and is omitted. A surface with only defaults becomes an empty
     // sub-message.
-    if (surfaceType != SurfaceTypes.Missing)
+    if (surfaceType != SurfaceTypes.Empty)
     {
       ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
       switch (surfaceType)
       {
-        case SurfaceTypes.Missing:
+        case SurfaceTypes.Empty:
           ProtoWriter.WriteInt32(0, dest);
           break;
-        case SurfaceTypes.None:
+        case SurfaceTypes.Spawn:
           ProtoWriter.WriteInt32(1, dest);
           break;
-        case SurfaceTypes.Out:
+        case SurfaceTypes.Button:
           ProtoWriter.WriteInt32(2, dest);
           break;
-        case SurfaceTypes.Inner_R:
+        case SurfaceTypes.Terminal:
           ProtoWriter.WriteInt32(3, dest);
           break;
-        case SurfaceTypes.Inner_L:
+        case SurfaceTypes.BotExit:
           ProtoWriter.WriteInt32(4, dest);
           break;
-        case SurfaceTypes.Inner_U:
+        case SurfaceTypes.CubeExit:
           ProtoWriter.WriteInt32(5, dest);
           break;
-        case SurfaceTypes.In_A:
+        case SurfaceTypes.BombArrow:
           ProtoWriter.WriteInt32(6, dest);
           break;
-        case SurfaceTypes.In_B:
+        case SurfaceTypes.Spikes:
           ProtoWriter.WriteInt32(7, dest);
           break;
-        case SurfaceTypes.In_C:
+        case SurfaceTypes.CollectableMoveForward:
           ProtoWriter.WriteInt32(8, dest);
           break;
-        case SurfaceTypes.In_D:
+        case SurfaceTypes.CollectableRotateLeft:
           ProtoWriter.WriteInt32(9, dest);
           break;
-        case SurfaceTypes.Cor_CDOut:
+        case SurfaceTypes.CollectableRotateRight:
           ProtoWriter.WriteInt32(10, dest);
           break;
-        case SurfaceTypes.Cor_BDOut:
+        case SurfaceTypes.CollectableLoop:
           ProtoWriter.WriteInt32(11, dest);
           break;
-        case SurfaceTypes.Cor_BCOut:
+        case SurfaceTypes.CollectableWhile:
           ProtoWriter.WriteInt32(12, dest);
           break;
-        case SurfaceTypes.Cor_BCDIn:
+        case SurfaceTypes.CollectableIf:
           ProtoWriter.WriteInt32(13, dest);
           break;
-        case SurfaceTypes.Cor_ABADDCD:
+        case SurfaceTypes.CollectableFunction:
           ProtoWriter.WriteInt32(14, dest);
           break;
         default:
@@ -652,28 +652,28 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
       }
     }
     Direction direction = obj.Direction;
-    // Left maps to wire 0 and is omitted.
-    if (direction != Direction.Left)
+    // Up maps to wire 0 and is omitted.
+    if (direction != Direction.Up)
     {
       ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
       switch (direction)
       {
-        case Direction.Left:
+        case Direction.Up:
           ProtoWriter.WriteInt32(0, dest);
           break;
-        case Direction.Back:
+        case Direction.Down:
           ProtoWriter.WriteInt32(1, dest);
           break;
-        case Direction.Right:
+        case Direction.Left:
           ProtoWriter.WriteInt32(2, dest);
           break;
-        case Direction.Front:
+        case Direction.Right:
           ProtoWriter.WriteInt32(3, dest);
           break;
-        case Direction.Up:
+        case Direction.Forward:
           ProtoWriter.WriteInt32(4, dest);
           break;
-        case Direction.Down:
+        case Direction.Back:
           ProtoWriter.WriteInt32(5, dest);
           break;
         default:
@@ -681,30 +681,30 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           break;
       }
     }
-    // This returns early when rotation is Left. Because of this, rotation must stay the last
-    // field: anything added below would be skipped for Left rotations.
+    // This returns early when rotation is Up. Because of this, rotation must stay the last
+    // field: anything added below would be skipped for Up rotations.
     Direction rotation = obj.Rotation;
-    if (rotation == Direction.Left)
+    if (rotation == Direction.Up)
       return;
     ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
     switch (rotation)
     {
-      case Direction.Left:
+      case Direction.Up:
         ProtoWriter.WriteInt32(0, dest);
         break;
-      case Direction.Back:
+      case Direction.Down:
         ProtoWriter.WriteInt32(1, dest);
         break;
-      case Direction.Right:
+      case Direction.Left:
         ProtoWriter.WriteInt32(2, dest);
         break;
-      case Direction.Front:
+      case Direction.Right:
         ProtoWriter.WriteInt32(3, dest);
         break;
-      case Direction.Up:
+      case Direction.Forward:
         ProtoWriter.WriteInt32(4, dest);
         break;
-      case Direction.Down:
+      case Direction.Back:
         ProtoWriter.WriteInt32(5, dest);
         break;
       default:
@@ -719,8 +719,8 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static SurfaceModel Read(SurfaceModel obj, ProtoReader source)
   {
-    SurfaceTypes surfaceTypes = SurfaceTypes.Missing;
-    Direction direction = Direction.Left;
+    SurfaceTypes surfaceTypes = SurfaceTypes.Empty;
+    Direction direction = Direction.Up;
     int fieldNumber;
     while ((fieldNumber = source.ReadFieldHeader()) > 0)
     {
@@ -738,56 +738,56 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           switch (typeValue)
           {
             case 0:
-              surfaceTypes = SurfaceTypes.Missing;
+              surfaceTypes = SurfaceTypes.Empty;
               break;
             case 1:
-              surfaceTypes = SurfaceTypes.None;
+              surfaceTypes = SurfaceTypes.Spawn;
               break;
             case 2:
-              surfaceTypes = SurfaceTypes.Out;
+              surfaceTypes = SurfaceTypes.Button;
               break;
             case 3:
-              surfaceTypes = SurfaceTypes.Inner_R;
+              surfaceTypes = SurfaceTypes.Terminal;
               break;
             case 4:
-              surfaceTypes = SurfaceTypes.Inner_L;
+              surfaceTypes = SurfaceTypes.BotExit;
               break;
             case 5:
-              surfaceTypes = SurfaceTypes.Inner_U;
+              surfaceTypes = SurfaceTypes.CubeExit;
               break;
             case 6:
-              surfaceTypes = SurfaceTypes.In_A;
+              surfaceTypes = SurfaceTypes.BombArrow;
               break;
             case 7:
-              surfaceTypes = SurfaceTypes.In_B;
+              surfaceTypes = SurfaceTypes.Spikes;
               break;
             case 8:
-              surfaceTypes = SurfaceTypes.In_C;
+              surfaceTypes = SurfaceTypes.CollectableMoveForward;
               break;
             case 9:
-              surfaceTypes = SurfaceTypes.In_D;
+              surfaceTypes = SurfaceTypes.CollectableRotateLeft;
               break;
             case 10:
-              surfaceTypes = SurfaceTypes.Cor_CDOut;
+              surfaceTypes = SurfaceTypes.CollectableRotateRight;
               break;
             case 11:
-              surfaceTypes = SurfaceTypes.Cor_BDOut;
+              surfaceTypes = SurfaceTypes.CollectableLoop;
               break;
             case 12:
-              surfaceTypes = SurfaceTypes.Cor_BCOut;
+              surfaceTypes = SurfaceTypes.CollectableWhile;
               break;
             case 13:
-              surfaceTypes = SurfaceTypes.Cor_BCDIn;
+              surfaceTypes = SurfaceTypes.CollectableIf;
               break;
             case 14:
-              surfaceTypes = SurfaceTypes.Cor_ABADDCD;
+              surfaceTypes = SurfaceTypes.CollectableFunction;
               break;
             default:
               source.ThrowEnumException(typeof (SurfaceTypes), typeValue);
               break;
           }
           // When field 1 is absent, the instance keeps its current SurfaceType rather than being
-          // reset to Missing.
+          // reset to Empty.
           typeTarget.SurfaceType = surfaceTypes;
           continue;
         case 2:
@@ -798,28 +798,28 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
             obj = instance;
           }
           SurfaceModel directionTarget = obj;
-          // The direction and rotation mappings must match the Direction write tables: 0 is Left
-          // through to 5 is Down.
+          // The direction and rotation mappings must match the Direction write tables: 0 is Up
+          // through to 5 is Back.
           int directionValue = source.ReadInt32();
           switch (directionValue)
           {
             case 0:
-              direction = Direction.Left;
-              break;
-            case 1:
-              direction = Direction.Back;
-              break;
-            case 2:
-              direction = Direction.Right;
-              break;
-            case 3:
-              direction = Direction.Front;
-              break;
-            case 4:
               direction = Direction.Up;
               break;
-            case 5:
+            case 1:
               direction = Direction.Down;
+              break;
+            case 2:
+              direction = Direction.Left;
+              break;
+            case 3:
+              direction = Direction.Right;
+              break;
+            case 4:
+              direction = Direction.Forward;
+              break;
+            case 5:
+              direction = Direction.Back;
               break;
             default:
               source.ThrowEnumException(typeof (Direction), directionValue);
@@ -839,22 +839,22 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           switch (rotationValue)
           {
             case 0:
-              direction = Direction.Left;
-              break;
-            case 1:
-              direction = Direction.Back;
-              break;
-            case 2:
-              direction = Direction.Right;
-              break;
-            case 3:
-              direction = Direction.Front;
-              break;
-            case 4:
               direction = Direction.Up;
               break;
-            case 5:
+            case 1:
               direction = Direction.Down;
+              break;
+            case 2:
+              direction = Direction.Left;
+              break;
+            case 3:
+              direction = Direction.Right;
+              break;
+            case 4:
+              direction = Direction.Forward;
+              break;
+            case 5:
+              direction = Direction.Back;
               break;
             default:
               source.ThrowEnumException(typeof (Direction), rotationValue);
@@ -883,7 +883,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   }
 
   /// <summary>
-  /// A bare BlockTypes value is written wrapped as field 1. Unlike inside BlockModel, Air is still
+  /// A bare BlockTypes value is written wrapped as field 1. Unlike inside BlockModel, Empty is still
   /// written here.
   /// </summary>
   private static void Write(BlockTypes obj, ProtoWriter dest)
@@ -891,46 +891,46 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch (obj)
     {
-      case BlockTypes.Air:
+      case BlockTypes.Empty:
         ProtoWriter.WriteInt32(0, dest);
         break;
-      case BlockTypes.Empty:
+      case BlockTypes.CubePlatform:
         ProtoWriter.WriteInt32(1, dest);
         break;
-      case BlockTypes.Full:
+      case BlockTypes.Bomb:
         ProtoWriter.WriteInt32(2, dest);
         break;
-      case BlockTypes.QuarterHorizontal:
+      case BlockTypes.RobotPlatform:
         ProtoWriter.WriteInt32(3, dest);
         break;
-      case BlockTypes.QuarterHorizontalVert:
+      case BlockTypes.MovableCube:
         ProtoWriter.WriteInt32(4, dest);
         break;
-      case BlockTypes.Slope1x1:
+      case BlockTypes.DONOTUSE1:
         ProtoWriter.WriteInt32(5, dest);
         break;
-      case BlockTypes.Slope1x1y:
+      case BlockTypes.DONOTUSE2:
         ProtoWriter.WriteInt32(6, dest);
         break;
-      case BlockTypes.Slope1x4:
+      case BlockTypes.DONOTUSE3:
         ProtoWriter.WriteInt32(7, dest);
         break;
-      case BlockTypes.Slope2x1:
+      case BlockTypes.DONOTUSE4:
         ProtoWriter.WriteInt32(8, dest);
         break;
-      case BlockTypes.Slope2x2:
+      case BlockTypes.DONOTUSE5:
         ProtoWriter.WriteInt32(9, dest);
         break;
-      case BlockTypes.Slope2x3:
+      case BlockTypes.DONOTUSE6:
         ProtoWriter.WriteInt32(10, dest);
         break;
-      case BlockTypes.Slope2x4:
+      case BlockTypes.RedRobotPlatform:
         ProtoWriter.WriteInt32(11, dest);
         break;
-      case BlockTypes.Slope3x2:
+      case BlockTypes.GreenRobotPlatform:
         ProtoWriter.WriteInt32(12, dest);
         break;
-      case BlockTypes.Slope4x4:
+      case BlockTypes.BlueRobotPlatform:
         ProtoWriter.WriteInt32(13, dest);
         break;
       default:
@@ -945,38 +945,38 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static BlockTypes Read(BlockTypes obj, ProtoReader source)
   {
-    BlockTypes blockTypes = BlockTypes.Air;
+    BlockTypes blockTypes = BlockTypes.Empty;
     int num = source.ReadInt32();
     switch (num)
     {
       case 0:
-        return BlockTypes.Air;
-      case 1:
         return BlockTypes.Empty;
+      case 1:
+        return BlockTypes.CubePlatform;
       case 2:
-        return BlockTypes.Full;
+        return BlockTypes.Bomb;
       case 3:
-        return BlockTypes.QuarterHorizontal;
+        return BlockTypes.RobotPlatform;
       case 4:
-        return BlockTypes.QuarterHorizontalVert;
+        return BlockTypes.MovableCube;
       case 5:
-        return BlockTypes.Slope1x1;
+        return BlockTypes.DONOTUSE1;
       case 6:
-        return BlockTypes.Slope1x1y;
+        return BlockTypes.DONOTUSE2;
       case 7:
-        return BlockTypes.Slope1x4;
+        return BlockTypes.DONOTUSE3;
       case 8:
-        return BlockTypes.Slope2x1;
+        return BlockTypes.DONOTUSE4;
       case 9:
-        return BlockTypes.Slope2x2;
+        return BlockTypes.DONOTUSE5;
       case 10:
-        return BlockTypes.Slope2x3;
+        return BlockTypes.DONOTUSE6;
       case 11:
-        return BlockTypes.Slope2x4;
+        return BlockTypes.RedRobotPlatform;
       case 12:
-        return BlockTypes.Slope3x2;
+        return BlockTypes.GreenRobotPlatform;
       case 13:
-        return BlockTypes.Slope4x4;
+        return BlockTypes.BlueRobotPlatform;
       default:
         source.ThrowEnumException(typeof (BlockTypes), num);
         break;
@@ -989,49 +989,49 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch (obj)
     {
-      case SurfaceTypes.Missing:
+      case SurfaceTypes.Empty:
         ProtoWriter.WriteInt32(0, dest);
         break;
-      case SurfaceTypes.None:
+      case SurfaceTypes.Spawn:
         ProtoWriter.WriteInt32(1, dest);
         break;
-      case SurfaceTypes.Out:
+      case SurfaceTypes.Button:
         ProtoWriter.WriteInt32(2, dest);
         break;
-      case SurfaceTypes.Inner_R:
+      case SurfaceTypes.Terminal:
         ProtoWriter.WriteInt32(3, dest);
         break;
-      case SurfaceTypes.Inner_L:
+      case SurfaceTypes.BotExit:
         ProtoWriter.WriteInt32(4, dest);
         break;
-      case SurfaceTypes.Inner_U:
+      case SurfaceTypes.CubeExit:
         ProtoWriter.WriteInt32(5, dest);
         break;
-      case SurfaceTypes.In_A:
+      case SurfaceTypes.BombArrow:
         ProtoWriter.WriteInt32(6, dest);
         break;
-      case SurfaceTypes.In_B:
+      case SurfaceTypes.Spikes:
         ProtoWriter.WriteInt32(7, dest);
         break;
-      case SurfaceTypes.In_C:
+      case SurfaceTypes.CollectableMoveForward:
         ProtoWriter.WriteInt32(8, dest);
         break;
-      case SurfaceTypes.In_D:
+      case SurfaceTypes.CollectableRotateLeft:
         ProtoWriter.WriteInt32(9, dest);
         break;
-      case SurfaceTypes.Cor_CDOut:
+      case SurfaceTypes.CollectableRotateRight:
         ProtoWriter.WriteInt32(10, dest);
         break;
-      case SurfaceTypes.Cor_BDOut:
+      case SurfaceTypes.CollectableLoop:
         ProtoWriter.WriteInt32(11, dest);
         break;
-      case SurfaceTypes.Cor_BCOut:
+      case SurfaceTypes.CollectableWhile:
         ProtoWriter.WriteInt32(12, dest);
         break;
-      case SurfaceTypes.Cor_BCDIn:
+      case SurfaceTypes.CollectableIf:
         ProtoWriter.WriteInt32(13, dest);
         break;
-      case SurfaceTypes.Cor_ABADDCD:
+      case SurfaceTypes.CollectableFunction:
         ProtoWriter.WriteInt32(14, dest);
         break;
       default:
@@ -1045,40 +1045,40 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static SurfaceTypes Read(SurfaceTypes obj, ProtoReader source)
   {
-    SurfaceTypes surfaceTypes = SurfaceTypes.Missing;
+    SurfaceTypes surfaceTypes = SurfaceTypes.Empty;
     int num = source.ReadInt32();
     switch (num)
     {
       case 0:
-        return SurfaceTypes.Missing;
+        return SurfaceTypes.Empty;
       case 1:
-        return SurfaceTypes.None;
+        return SurfaceTypes.Spawn;
       case 2:
-        return SurfaceTypes.Out;
+        return SurfaceTypes.Button;
       case 3:
-        return SurfaceTypes.Inner_R;
+        return SurfaceTypes.Terminal;
       case 4:
-        return SurfaceTypes.Inner_L;
+        return SurfaceTypes.BotExit;
       case 5:
-        return SurfaceTypes.Inner_U;
+        return SurfaceTypes.CubeExit;
       case 6:
-        return SurfaceTypes.In_A;
+        return SurfaceTypes.BombArrow;
       case 7:
-        return SurfaceTypes.In_B;
+        return SurfaceTypes.Spikes;
       case 8:
-        return SurfaceTypes.In_C;
+        return SurfaceTypes.CollectableMoveForward;
       case 9:
-        return SurfaceTypes.In_D;
+        return SurfaceTypes.CollectableRotateLeft;
       case 10:
-        return SurfaceTypes.Cor_CDOut;
+        return SurfaceTypes.CollectableRotateRight;
       case 11:
-        return SurfaceTypes.Cor_BDOut;
+        return SurfaceTypes.CollectableLoop;
       case 12:
-        return SurfaceTypes.Cor_BCOut;
+        return SurfaceTypes.CollectableWhile;
       case 13:
-        return SurfaceTypes.Cor_BCDIn;
+        return SurfaceTypes.CollectableIf;
       case 14:
-        return SurfaceTypes.Cor_ABADDCD;
+        return SurfaceTypes.CollectableFunction;
       default:
         source.ThrowEnumException(typeof (SurfaceTypes), num);
         break;
@@ -1091,22 +1091,22 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch (obj)
     {
-      case Direction.Left:
+      case Direction.Up:
         ProtoWriter.WriteInt32(0, dest);
         break;
-      case Direction.Back:
+      case Direction.Down:
         ProtoWriter.WriteInt32(1, dest);
         break;
-      case Direction.Right:
+      case Direction.Left:
         ProtoWriter.WriteInt32(2, dest);
         break;
-      case Direction.Front:
+      case Direction.Right:
         ProtoWriter.WriteInt32(3, dest);
         break;
-      case Direction.Up:
+      case Direction.Forward:
         ProtoWriter.WriteInt32(4, dest);
         break;
-      case Direction.Down:
+      case Direction.Back:
         ProtoWriter.WriteInt32(5, dest);
         break;
       default:
@@ -1120,22 +1120,22 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static Direction Read(Direction obj, ProtoReader source)
   {
-    Direction direction = Direction.Left;
+    Direction direction = Direction.Up;
     int num = source.ReadInt32();
     switch (num)
     {
       case 0:
-        return Direction.Left;
-      case 1:
-        return Direction.Back;
-      case 2:
-        return Direction.Right;
-      case 3:
-        return Direction.Front;
-      case 4:
         return Direction.Up;
-      case 5:
+      case 1:
         return Direction.Down;
+      case 2:
+        return Direction.Left;
+      case 3:
+        return Direction.Right;
+      case 4:
+        return Direction.Forward;
+      case 5:
+        return Direction.Back;
       default:
         source.ThrowEnumException(typeof (Direction), num);
         break;
@@ -1302,21 +1302,21 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   {
     if (value != null)
       return (object) SelledexSerializer.Read((BlockTypes) value, source);
-    return (object) SelledexSerializer.Read(BlockTypes.Air, source);
+    return (object) SelledexSerializer.Read(BlockTypes.Empty, source);
   }
 
   internal static object ReadSurfaceTypes(object value, ProtoReader source)
   {
     if (value != null)
       return (object) SelledexSerializer.Read((SurfaceTypes) value, source);
-    return (object) SelledexSerializer.Read(SurfaceTypes.Missing, source);
+    return (object) SelledexSerializer.Read(SurfaceTypes.Empty, source);
   }
 
   internal static object ReadDirection(object value, ProtoReader source)
   {
     if (value != null)
       return (object) SelledexSerializer.Read((Direction) value, source);
-    return (object) SelledexSerializer.Read(Direction.Left, source);
+    return (object) SelledexSerializer.Read(Direction.Up, source);
   }
 
   /// <summary>
