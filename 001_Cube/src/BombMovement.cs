@@ -75,7 +75,7 @@ public class BombMovement: MonoBehaviour, IMoveable
 		Cube.Surface currentSurface = GetSurfaceUnderCurrentPosition();
 		switch(currentSurface.SurfaceType)
 		{
-			case Cube.SurfaceTypes.BombArrow:
+			case SurfaceTypes.BombArrow:
 				Debug.Log("Bomb On " + currentSurface.SurfaceType.ToString());
 				Debug.Log("Euler: " + currentSurface.WorldObject.transform.rotation.eulerAngles.ToString());
 				// Aligns the bomb with the arrow's yaw, minus 180 to match the flipped facing set

@@ -3,7 +3,6 @@ namespace Cube
 using System.Collections.Generic;
 using UnityEngine;
 using CodeBlocks;
-using BraneZa.Singleton;
 using UnityEngine.Events;
 
 /// <summary>
@@ -299,7 +298,7 @@ public class GameController: MonoBehaviour
 	{
 		if (Instance.IsPaused)
 		{
-			UI_MainMenuController.CloseCurrentMenu();
+			Instance.StartCoroutine(UI_MainMenuController.CloseCurrentMenu());
 		}
 		else
 		{

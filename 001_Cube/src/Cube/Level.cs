@@ -93,10 +93,8 @@ namespace Cube
             if (index <= 0)
                 return 0; //0 is ignored
 
-            // Reads the one character two places after the dash, which is where the number sits
-            // once the space after the dash is stripped. "Hub2-3" yields the character after 3, or
-            // throws.
-            return Convert.ToInt32(trimmedId.Substring(index + 2, 1));
+            // Reads the one character just after the dash, once the spaces are stripped ("Hub2-3" gives 3).
+            return Convert.ToInt32(trimmedId.Substring(index + 1, 1));
         }
 
         public int BlockCount

@@ -326,7 +326,7 @@ namespace Cube
             {
                 camFollow.SetRotation(
                     Quaternion.LookRotation(gameObject.transform.up, gameObject.transform.forward),
-                    customTime: -1.25f); //Move camera back
+                    yRotation: -1.25f); //Move camera back
             }
 
             if (targetRobot)

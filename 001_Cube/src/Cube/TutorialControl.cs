@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using BraneZa.Scriptables;
 using Debug = UnityEngine.Debug;
-using Cube.UI;
 using UnityEngine.UI;
 
 namespace Cube

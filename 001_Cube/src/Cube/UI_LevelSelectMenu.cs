@@ -73,7 +73,7 @@ namespace Cube
             var levels = levelsObj.Levels;
 
             int hubNum, levelNum;
-            UI_LevelButton levelButton;
+            UI_LevelSelectMenuButton levelButton;
             bool isLastLevel = false;
             var levelsMap = GetHubLevel2DList(levels);
             foreach (var hubLevels in levelsMap)

@@ -1,0 +1,7 @@
+namespace Cube
+{
+    public interface IZoomable
+    {
+        void ZoomToggle();
+    }
+}

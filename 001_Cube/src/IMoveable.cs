@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that moves one grid step at a time.
+/// </summary>
+public interface IMoveable
+{
+    void Move(Grid3 moveDirection);
+}
