@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Cube;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>The host: builds the scene, runs frames, feeds the device stand-in and reads the screen.</summary>
+public class Session
+{
+    public const float FrameTime = 1 / 30f;
+    const int SettleFrames = 15;
+
+    public Session(string sceneName = null)
+    {
+        EngineHost.Reset();
+        var dir = AppContext.BaseDirectory;
+        Application.persistentDataPath = Environment.GetEnvironmentVariable("CUBE_DATA") ?? Path.Combine(dir, "data");
+        Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
+        SceneManager.activeSceneName = sceneName ?? Scene.Main;
+        EngineHost.Loading = true;
+        var roots = Scene.Build(SceneManager.activeSceneName);
+        foreach (var root in roots) EngineHost.Wake(root);
+        EngineHost.Loading = false;
+        for (int i = 0; i < 300 && !Shown("StartMenu"); i++) EngineHost.Frame(FrameTime);
+    }
+
+    /// <summary>Runs frames for game time seconds.</summary>
+    public void Wait(float seconds)
+    {
+        for (int i = 0; i < Math.Round(seconds / FrameTime); i++) EngineHost.Frame(FrameTime);
+    }
+
+    /// <summary>Executes one command line and returns the screen after it settles.</summary>
+    public string Run(string command)
+    {
+        var parts = command.Trim().Split(' ', 2);
+        var arg = parts.Length > 1 ? parts[1].Trim() : "";
+        string error = null;
+        switch (parts[0])
+        {
+            case "key": StandInDevice.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
+            case "click": var c = Find(arg, true); if (c) StandInDevice.Click(c); else error = arg; break;
+            case "wait": Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "drag":
+            case "type":
+                // the first split of the words where both sides name something (a typed text need not)
+                var words = arg.Split(' ');
+                int k = Enumerable.Range(1, Math.Max(words.Length - 1, 0)).FirstOrDefault(i =>
+                    Find(string.Join(' ', words.Take(i)), false) && (parts[0] == "type" || Find(string.Join(' ', words.Skip(i)), false)));
+                var a = k > 0 ? Find(string.Join(' ', words.Take(k)), false) : null;
+                if (!a) { error = arg; break; }
+                if (parts[0] == "type") StandInDevice.Type(a, string.Join(' ', words.Skip(k)));
+                else StandInDevice.Drag(a, Find(string.Join(' ', words.Skip(k)), false));
+                break;
+            default: error = "unknown command " + parts[0]; break;
+        }
+        Wait(SettleFrames * FrameTime);
+        return (error != null ? "! not found: " + error + "\n" : "") + Screen();
+    }
+
+    static string Plain(string s) => Regex.Replace(s ?? "", "<[^>]*>", "").Trim();
+    static string Name(GameObject g) => g.name.Replace("(Clone)", "").Trim();
+
+    /// <summary>Active, and under no disabled canvas.</summary>
+    static bool Visible(Component c) =>
+        c.gameObject.activeInHierarchy && c.GetComponentsInParent<Canvas>(true).All(cv => cv.enabled);
+
+    bool Shown(string panel) => EngineHost.SceneObjects.Any(g => Name(g) == panel && g.GetComponent<UIController>() is UIController u && Visible(u));
+
+    /// <summary>The visible object with that name, else the clickable object whose visible text that is; interactable ones first when clicking.</summary>
+    static GameObject Find(string nameOrLabel, bool click)
+    {
+        if (nameOrLabel == "") return null;
+        var named = EngineHost.SceneObjects.Where(g => Name(g) == nameOrLabel && Visible(g.transform));
+        var labelled = EngineHost.SceneObjects.Select(g => g.GetComponent<TMP_Text>()).Where(t => t && Visible(t) && Plain(t.text) == nameOrLabel)
+            .Select(t => t.GetComponentInParent<Selectable>()?.gameObject ?? t.gameObject);
+        return named.Concat(labelled).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.interactable ? 1 : 0).FirstOrDefault();
+    }
+
+    /// <summary>A text as shown: "(off)" after a non-interactable control's label, "[x]" before a checked toggle's; a slider as its name and value.</summary>
+    static string Shows(Component c)
+    {
+        if (c is Slider s) return $"{Name(s.gameObject)} {s.value:0.00}";
+        var text = Plain(((TMP_Text)c).text);
+        var control = c.GetComponentInParent<Selectable>();
+        if (text == "" || !control) return text;
+        return (control is Toggle t && t.isOn ? "[x] " : "") + text + (control.interactable ? "" : " (off)");
+    }
+
+    /// <summary>A line per shown panel with its visible texts; while a level is loaded, the player's and robots' grid positions.</summary>
+    public string Screen()
+    {
+        var sb = new StringBuilder();
+        foreach (var u in EngineHost.SceneObjects.Select(g => g.GetComponent<UIController>()).Where(u => u && Visible(u)))
+        {
+            var texts = u.GetComponentsInChildren<Component>().Where(c => (c is TMP_Text || c is Slider) && c.GetComponentInParent<UIController>() == u && Visible(c))
+                .Select(Shows).Where(t => t != "");
+            sb.AppendLine(Name(u.gameObject) + ": " + string.Join(" | ", texts));
+        }
+        if (LevelLoader.currentLevelHolderTransform)
+        {
+            string At(Component c) { var g = new Grid3(c.transform.position); return $"{Name(c.gameObject)} {g.x},{g.y},{g.z}"; }
+            var player = GameObject.FindGameObjectWithTag("Player");
+            if (player) sb.AppendLine(At(player.transform).Replace(Name(player), "Player"));
+            foreach (var r in EngineHost.SceneObjects.Select(g => g.GetComponent<Robot>()).Where(r => r && r.gameObject.activeInHierarchy))
+                sb.AppendLine(At(r));
+        }
+        return sb.ToString().TrimEnd();
+    }
+}
