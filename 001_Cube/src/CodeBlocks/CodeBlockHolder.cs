@@ -302,12 +302,11 @@ namespace CodeBlocks
                     panel.loopSection.conditionsCodeBlock.conditionSection.image.raycastTarget = true;
                 }
             }
-            CodeBlockPanel.blockBeingDragged = null;
-
             if (CodeBlockPanel.blockBeingDragged && CodeBlockPanel.blockBeingDragged.functionSection)
             {
                 GameController.Instance.currentCodeInterfacePanel.terminal.currentPlayerCube.numOfFunctionUses++;
             }
+            CodeBlockPanel.blockBeingDragged = null;
 
             AudioController.PlaySFX(AudioClipList.GetSFXClip(SFXEnum.CodeBlockDrop), false);
         }

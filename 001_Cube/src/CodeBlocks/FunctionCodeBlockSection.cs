@@ -16,28 +16,28 @@ namespace CodeBlocks
         public CodeBlockHolder slotHolder;
 
         /// <summary>
-        /// Copies the new name to every function section, so all views of a function show the same
+        /// Copies the new name to every section of this function, so all its views show the same
         /// name.
         /// </summary>
         public void FunctionNameChanged()
         {
             string nameString = inputField.text;
             FunctionCodeBlockSection[] functionsArray = FindObjectsOfType<FunctionCodeBlockSection>();
-            foreach (FunctionCodeBlockSection section in functionsArray)
+            foreach (FunctionCodeBlockSection section in functionsArray.Where(s => s.functionNumber == functionNumber))
             {
                 section.inputField.text = nameString;
             }
         }
 
         /// <summary>
-        /// Returns this function's blocks to the library, then destroys every function section in
-        /// the scene, not only this one.
+        /// Returns this function's blocks to the library, then destroys every section of this
+        /// function.
         /// </summary>
         public void DeleteFunction()
         {
             slotHolder.ReturnBlocksToLibrary();
             FunctionCodeBlockSection[] functionsArray = FindObjectsOfType<FunctionCodeBlockSection>();
-            foreach (FunctionCodeBlockSection section in functionsArray.ToList())
+            foreach (FunctionCodeBlockSection section in functionsArray.Where(s => s.functionNumber == functionNumber).ToList())
             {
                 Destroy(section.gameObject);
             }

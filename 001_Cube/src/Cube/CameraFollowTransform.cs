@@ -154,14 +154,9 @@ namespace Cube
         {
             if (CheckCanZoom())
             {
-                if (isZoomed)
-                {
-                    StartCoroutine(Zoom(zoomTime));
-                }
-                else
-                {
-                    StartCoroutine(Zoom(zoomTime));
-                }
+                isZoomed.Value = !isZoomed.Value;
+                IsZooming.Value = true;
+                StartCoroutine(Zoom(zoomTime));
             }
         }
 

@@ -625,7 +625,7 @@ namespace Cube
         /* Reloads the current level through the level loader when the player is killed */
         private void PlayerKilled()
         {
-            LevelLoader.LoadLevel(GameController.Instance._currentLevel);
+            GameController.Instance.StartCoroutine(LevelLoader.LoadLevel(GameController.Instance._currentLevel));
         }
     }
 }

@@ -187,6 +187,8 @@ public class GameController: MonoBehaviour
 		playerCubeMovement.SetRotation(spawnRotation);
 		AudioController.PlaySFX(AudioClipList.GetSFXClip(SFXEnum.CubeEnterTriggered));
 
+		// The rig left the player's hierarchy when first enabled, and the last unload switched it off.
+		playerCubeMovement._cameraContainerTransform.gameObject.SetActive(true);
 		CameraFollowTransform followTransform = playerCubeMovement._cameraContainerTransform.GetComponent<CameraFollowTransform>();
 		followTransform.SetTarget(playerCube.transform);
 		followTransform.SetRotation(spawnRotation, 0);
