@@ -44,13 +44,13 @@ public static class MenuPrefabs
     /// <summary>A button whose ButtonHelper subclass T acts on press.</summary>
     static Button Helper<T>(Transform parent, string name, string phrase) where T : ButtonHelper => Button(parent, name, phrase, null, typeof(T));
 
-    static Transform View(GameObject panel, UI_CameraChangeMenu menu, Vector3 cameraAt)
+    /// <summary>The menu camera's view for this menu.</summary>
+    static void View(GameObject panel, UI_CameraChangeMenu menu, Vector3 cameraAt)
     {
         var view = Ui.Go("CameraView", panel.transform).transform;
         view.localPosition = cameraAt;
         Ui.Set(menu, "_cameraSetTransform", view);
         Ui.Set(menu, "_cameraTransitionSeconds", 0.5f);
-        return view;
     }
 
     public static GameObject StartMenu(ScriptableValueString language)
@@ -169,7 +169,7 @@ public static class MenuPrefabs
             var group = g.GetComponent<ToggleGroup>();
             foreach (var a in answers)
             {
-                var t = Ui.Toggle(g.transform, a.name, "", group);
+                var t = Ui.Toggle(g.transform, name + a.name, "", group);
                 Ui.Set(Ui.Add<LeanLocalizedTextMeshPro>(t.GetComponentInChildren<TextMeshProUGUI>().gameObject), "phraseName", "Survey_" + a.name);
                 t.onValueChanged.AddListener(a.on);
             }

@@ -3,4 +3,8 @@ using System;
 var session = new Session(args.Length > 0 ? args[0] : null);
 Console.WriteLine(session.Screen());
 for (string line; (line = Console.ReadLine()) != null;)
-    if (line.Trim() != "") Console.WriteLine("> " + line + "\n" + session.Run(line));
+{
+    if (line.Trim() == "") continue;
+    Console.WriteLine("> " + line);
+    Console.WriteLine(session.Run(line));
+}

@@ -38,14 +38,6 @@ public static class Scene
         var language = Value<ScriptableValueString, string>("Language", "English");
         var highest = Value<ScriptableValueString, string>("HighestLevelPassed", "");
 
-        var gc = Root("GameController", typeof(GameController)).GetComponent<GameController>();
-        Root("Game", typeof(AnalyticsController), typeof(CommandQueue), typeof(GameTimer), typeof(ProgressControl), typeof(LocalizationManager));
-        var game = roots[1];
-        Ui.Set(game.GetComponent<GameTimer>(), "_ticksPerSecond", 4f);
-        Ui.Set(game.GetComponent<ProgressControl>(), "highestLevelPassed", highest);
-        Ui.Set(game.GetComponent<LocalizationManager>(), "_localisation", Ui.Add<LeanLocalization>(game));
-        Ui.Set(game.GetComponent<LocalizationManager>(), "_selectedLanguage", language);
-
         var audio = Root("Audio", typeof(AudioController), typeof(AudioClipList));
         var ac = audio.GetComponent<AudioController>();
         Ui.Set(ac, "_sfxSourceCount", 8);
@@ -55,6 +47,23 @@ public static class Scene
         var clips = audio.GetComponent<AudioClipList>();
         foreach (var m in Enum.GetNames(typeof(MusicEnum))) ((List<AudioClip>)Ui.Get(clips, "_musicList")).Add(AudioClip.Create(m, 1, 1, 44100, false));
         foreach (var s in Enum.GetNames(typeof(SFXEnum))) ((List<AudioClip>)Ui.Get(clips, "_sfxList")).Add(AudioClip.Create(s, 1, 1, 44100, false));
+
+        Root("Main Camera", typeof(Camera)).tag = "MainCamera";
+        Root("EventSystem", typeof(EventSystem));
+        var canvas = Ui.Rect("Canvas", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+        if (name == HackingInterface)
+        {
+            // the code interface alone, with a terminal that loads itself into it (editing, so not in game)
+            Ui.Set(Root("GameController", typeof(GameController)).GetComponent<GameController>(), "_editing", true);
+            GameplayPrefabs.TutorialsPanel().transform.SetParent(canvas.transform, false);
+            GameplayPrefabs.CodeBlockInterface().transform.SetParent(canvas.transform, false);
+            roots.Add(canvas);
+            var blocks = GameplayPrefabs.BlockList();
+            EngineHost.MarkPrefab(blocks);
+            var surfaces = (List<GameObject>)Ui.Get(blocks.GetComponent<BlockList>(), "_surfacePrefabs");
+            roots.Add(UnityEngine.Object.Instantiate(surfaces[(int)GarviZo.SurfaceTypes.Terminal - 1]));
+            return roots;
+        }
 
         void Persist<P>(ScriptableObject value)
         {
@@ -69,13 +78,15 @@ public static class Scene
         Persist<PersistScriptableValueString>(language);
         Persist<PersistScriptableValueString>(highest);
 
-        var main = Root("Main Camera", typeof(Camera));
-        main.tag = "MainCamera";
-        gc.menuCamera = Ui.Go("MenuCamera", Root("MenuCameraRig").transform, typeof(Camera)).GetComponent<Camera>();
-        Root("EventSystem", typeof(EventSystem));
+        var gc = Root("GameController", typeof(GameController)).GetComponent<GameController>();
+        var game = Root("Game", typeof(AnalyticsController), typeof(CommandQueue), typeof(GameTimer), typeof(ProgressControl), typeof(LocalizationManager));
+        Ui.Set(game.GetComponent<GameTimer>(), "_ticksPerSecond", 4f);
+        Ui.Set(game.GetComponent<ProgressControl>(), "highestLevelPassed", highest);
+        Ui.Set(game.GetComponent<LocalizationManager>(), "_localisation", Ui.Add<LeanLocalization>(game));
+        Ui.Set(game.GetComponent<LocalizationManager>(), "_selectedLanguage", language);
 
+        gc.menuCamera = Ui.Go("MenuCamera", Root("MenuCameraRig").transform, typeof(Camera)).GetComponent<Camera>();
         Root("MenuController", typeof(UI_MainMenuController));
-        var canvas = Ui.Rect("Canvas", null, typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
         roots.Add(canvas);
         Ui.Set(gc, "mainCanvas", canvas.GetComponent<Canvas>());
         Ui.Set(gc, "_screenFade", Ui.Go("ScreenFade", canvas.transform, typeof(CanvasGroup), typeof(ScreenFade)).GetComponent<ScreenFade>());
@@ -109,7 +120,7 @@ public static class Scene
         Prefab("_gameplayButtonsPrefab", MenuPrefabs.GameplayButtons((BoolVariable)Ui.Get(player.GetComponent<CubeMovement>(), "IsZooming")));
         Prefab("_transitionPanelPrefab", MenuPrefabs.Transition());
         Prefab("_levelFinishPanelPrefab", MenuPrefabs.LevelFinished());
-        Prefab("_hubFinishPanelPrefab", MenuPrefabs.HubFinished(9));
+        Prefab("_hubFinishPanelPrefab", MenuPrefabs.HubFinished(4));
         Prefab("_pauseMenuPanelPrefab", MenuPrefabs.Pause());
 
         var inControl = Root("InControl", typeof(InControlSingletonManager)).GetComponent<InControlSingletonManager>();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -13,7 +14,7 @@ using UnityEngine.UI;
 public class Session
 {
     public const float FrameTime = 1 / 30f;
-    const int SettleFrames = 15;
+    const int SettleFrames = 30;
 
     public Session(string sceneName = null)
     {
@@ -26,7 +27,7 @@ public class Session
         var roots = Scene.Build(SceneManager.activeSceneName);
         foreach (var root in roots) EngineHost.Wake(root);
         EngineHost.Loading = false;
-        for (int i = 0; i < 300 && !Shown("StartMenu"); i++) EngineHost.Frame(FrameTime);
+        for (int i = 0; i < 300 && !Shown("StartMenu") && !Shown("CodeInterface"); i++) EngineHost.Frame(FrameTime);
     }
 
     /// <summary>Runs frames for game time seconds.</summary>
@@ -43,9 +44,9 @@ public class Session
         string error = null;
         switch (parts[0])
         {
-            case "key": StandInDevice.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
-            case "click": var c = Find(arg, true); if (c) StandInDevice.Click(c); else error = arg; break;
-            case "wait": Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "key": if (Enum.TryParse<KeyCode>(arg, true, out var key)) StandInDevice.PressKey(key); else error = "no key " + arg; break;
+            case "click": var c = Find(arg, true); if (c) StandInDevice.Click(c); else error = "not found: " + arg; break;
+            case "wait": if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var t)) Wait(t); else error = "not seconds: " + arg; break;
             case "drag":
             case "type":
                 // the first split of the words where both sides name something (a typed text need not)
@@ -53,17 +54,18 @@ public class Session
                 int k = Enumerable.Range(1, Math.Max(words.Length - 1, 0)).FirstOrDefault(i =>
                     Find(string.Join(' ', words.Take(i)), false) && (parts[0] == "type" || Find(string.Join(' ', words.Skip(i)), false)));
                 var a = k > 0 ? Find(string.Join(' ', words.Take(k)), false) : null;
-                if (!a) { error = arg; break; }
+                if (!a) { error = "not found: " + arg; break; }
                 if (parts[0] == "type") StandInDevice.Type(a, string.Join(' ', words.Skip(k)));
                 else StandInDevice.Drag(a, Find(string.Join(' ', words.Skip(k)), false));
                 break;
-            default: error = "unknown command " + parts[0]; break;
+            default: error = "unknown command: " + parts[0]; break;
         }
         Wait(SettleFrames * FrameTime);
-        return (error != null ? "! not found: " + error + "\n" : "") + Screen();
+        return (error != null ? "! " + error + "\n" : "") + Screen();
     }
 
-    static string Plain(string s) => Regex.Replace(s ?? "", "<[^>]*>", "").Trim();
+    /// <summary>The visible text of a TMP or uGUI text, without rich-text tags; null for other components.</summary>
+    static string Plain(Component c) => (c is TMP_Text m ? m.text ?? "" : c is Text x ? x.text ?? "" : null) is string s ? Regex.Replace(s, "<[^>]*>", "").Trim() : null;
     static string Name(GameObject g) => g.name.Replace("(Clone)", "").Trim();
 
     /// <summary>Active, and under no disabled canvas.</summary>
@@ -77,7 +79,7 @@ public class Session
     {
         if (nameOrLabel == "") return null;
         var named = EngineHost.SceneObjects.Where(g => Name(g) == nameOrLabel && Visible(g.transform));
-        var labelled = EngineHost.SceneObjects.Select(g => g.GetComponent<TMP_Text>()).Where(t => t && Visible(t) && Plain(t.text) == nameOrLabel)
+        var labelled = EngineHost.SceneObjects.SelectMany(g => g.GetComponents<Component>()).Where(t => Plain(t) == nameOrLabel && Visible(t))
             .Select(t => t.GetComponentInParent<Selectable>()?.gameObject ?? t.gameObject);
         return named.Concat(labelled).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.interactable ? 1 : 0).FirstOrDefault();
     }
@@ -86,7 +88,7 @@ public class Session
     static string Shows(Component c)
     {
         if (c is Slider s) return $"{Name(s.gameObject)} {s.value:0.00}";
-        var text = Plain(((TMP_Text)c).text);
+        var text = Plain(c);
         var control = c.GetComponentInParent<Selectable>();
         if (text == "" || !control) return text;
         return (control is Toggle t && t.isOn ? "[x] " : "") + text + (control.interactable ? "" : " (off)");
@@ -98,7 +100,7 @@ public class Session
         var sb = new StringBuilder();
         foreach (var u in EngineHost.SceneObjects.Select(g => g.GetComponent<UIController>()).Where(u => u && Visible(u)))
         {
-            var texts = u.GetComponentsInChildren<Component>().Where(c => (c is TMP_Text || c is Slider) && c.GetComponentInParent<UIController>() == u && Visible(c))
+            var texts = u.GetComponentsInChildren<Component>().Where(c => (Plain(c) != null || c is Slider) && c.GetComponentInParent<UIController>() == u && Visible(c))
                 .Select(Shows).Where(t => t != "");
             sb.AppendLine(Name(u.gameObject) + ": " + string.Join(" | ", texts));
         }

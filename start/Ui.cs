@@ -13,27 +13,19 @@ public static class Ui
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     /// <summary>A GameObject under parent (with a RectTransform when parent is UI) holding comps.</summary>
-    public static GameObject Go(string name, Transform parent, params Type[] comps)
-    {
-        var go = parent is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        if (parent) go.transform.SetParent(parent, false);
-        foreach (var t in comps) Add(go, t);
-        return go;
-    }
+    public static GameObject Go(string name, Transform parent, params Type[] comps) =>
+        Make(parent is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name), parent, comps);
 
     /// <summary>A UI object (RectTransform) under parent holding comps.</summary>
-    public static GameObject Rect(string name, Transform parent, params Type[] comps)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent) go.transform.SetParent(parent, false);
-        foreach (var t in comps) Add(go, t);
-        return go;
-    }
+    public static GameObject Rect(string name, Transform parent, params Type[] comps) => Make(new GameObject(name, typeof(RectTransform)), parent, comps);
 
     /// <summary>A UI root: RectTransform, Canvas, CanvasRenderer, UIController and comps.</summary>
-    public static GameObject Panel(string name, Transform parent, params Type[] comps)
+    public static GameObject Panel(string name, Transform parent, params Type[] comps) =>
+        Make(Rect(name, parent, typeof(Canvas), typeof(CanvasRenderer), typeof(UIController)), null, comps);
+
+    static GameObject Make(GameObject go, Transform parent, Type[] comps)
     {
-        var go = Rect(name, parent, typeof(Canvas), typeof(CanvasRenderer), typeof(UIController));
+        if (parent) go.transform.SetParent(parent, false);
         foreach (var t in comps) Add(go, t);
         return go;
     }

@@ -300,7 +300,9 @@ public class GameController: MonoBehaviour
 	{
 		if (Instance.IsPaused)
 		{
-			Instance.StartCoroutine(UI_MainMenuController.CloseCurrentMenu());
+			// Return closes the pause menu as its Continue button does; other menus stay open.
+			if (SpawnDependencies.PauseMenuPanel.CanvasComponent.enabled)
+				SpawnDependencies.PauseMenuPanel.GetComponent<UI_PauseMenu>().ContinuePressed();
 		}
 		else
 		{
