@@ -154,17 +154,20 @@ namespace Cube
 
         /// <summary>
         /// The dictionary entry is keyed by the surface's own Direction, so the surface must be
-        /// stored under that same key.
+        /// stored under that same key. A block built from a model without a map loses it from a new
+        /// list instead, so that a caller walking Surfaces goes on.
         /// </summary>
         public void RemoveSurface(Surface surfaceToRemove)
         {
             MonoBehaviour.Destroy(surfaceToRemove.WorldObject);
-            DirectionSurfaceMap.Remove(surfaceToRemove.Direction);
+            if (DirectionSurfaceMap != null) DirectionSurfaceMap.Remove(surfaceToRemove.Direction);
+            else Surfaces = Surfaces.FindAll(surface => surface != surfaceToRemove);
         }
 
         public void RemoveSurface(Direction directionOfSurfaceToRemove)
         {
-            if (DirectionSurfaceMap.ContainsKey(directionOfSurfaceToRemove))
+            if (DirectionSurfaceMap == null) Surfaces.FindAll(surface => surface.Direction == directionOfSurfaceToRemove).ForEach(RemoveSurface);
+            else if (DirectionSurfaceMap.ContainsKey(directionOfSurfaceToRemove))
             {
                 RemoveSurface(DirectionSurfaceMap[directionOfSurfaceToRemove]);
             }
@@ -172,13 +175,13 @@ namespace Cube
 
         /// <summary>
         /// Rebuilds the serialised list from the map, so the list order follows the dictionary's
-        /// enumeration order.
+        /// enumeration order. A block built from a model and never given a map keeps its list.
         /// </summary>
         public void Save()
         {
-            Surfaces = new List<Surface>();
             if (DirectionSurfaceMap != null)
             {
+                Surfaces = new List<Surface>();
                 foreach (Surface surface in DirectionSurfaceMap.Values)
                 {
                     surface.Save();

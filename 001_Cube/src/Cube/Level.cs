@@ -559,20 +559,19 @@ namespace Cube
         }
 
         /// <summary>
-        /// The destination block is new and built with type only, so surfaces and IsActive do not
-        /// carry over.
+        /// The destination block is new and takes the surfaces, but IsActive does not carry over.
+        /// The origin cell is only cleared: RemoveBlock would destroy the objects that move.
         /// </summary>
         internal void MoveBlock(Grid3 originPosition, Grid3 destinationPosition, GameObject worldObject)
         {
             Grid3 index = WorldPositionToLevelIndex(originPosition);
             Block block = _blocks[index.x, index.y, index.z];
 
-            // Workaround to prevent deletion of block prefab alongside block
-            block.WorldObject = null;
-
             Block blockAtDestination = new Block(block.BlockType, destinationPosition);
             blockAtDestination.WorldObject = worldObject;
-            RemoveBlock(originPosition, false);
+            blockAtDestination.DirectionSurfaceMap = block.DirectionSurfaceMap;
+            blockAtDestination.Surfaces = block.Surfaces;
+            _blocks[index.x, index.y, index.z] = null;
             AddBlock(blockAtDestination, null, false);
         }
 
@@ -582,6 +581,7 @@ namespace Cube
         /// </summary>
         public void Save()
         {
+            if (_blocks == null) FillLevel();
             Blocks = new List<Block>();
             for (int x = 0; x < _levelSize; ++x)
             {

@@ -37,8 +37,10 @@ namespace Cube
 
         public void AddLevelName(string levelName)
         {
-            // Duplicates are not checked, and the same name can be added twice.
+            // Duplicates are not checked, and the same name can be added twice. Its id, at the same
+            // index, is one past the last.
             LevelNameStrings.Add(levelName);
+            LevelIDs.Add(LevelIDs.Count > 0 ? LevelIDs[LevelIDs.Count - 1] + 1 : 0);
             Save();
         }
 
@@ -49,7 +51,9 @@ namespace Cube
 
         public void RemoveLevelName(string levelName)
         {
+            int index = LevelNameStrings.IndexOf(levelName);
             LevelNameStrings.Remove(levelName);
+            if (index >= 0 && index < LevelIDs.Count) LevelIDs.RemoveAt(index);
             Save();
         }
 
