@@ -341,6 +341,8 @@ public static class GameplayPrefabs
         Ui.Set(sequence, "isTerminalExecuting", Executing);
         Ui.Button(sequence.transform, "FastForward", "Fast forward").onClick.AddListener(sequence.ToggleFastForward);
         var functions = SequencePanel("FunctionEditor", go.transform, "FunctionSequence", divider, ui);
+        // beside the program, so that a drop aims at one of them
+        functions.transform.localPosition = new Vector3(500, 0, 0);
         var toggle = Ui.Rect("Functions", go.transform, typeof(Image), typeof(Button));
         toggle.GetComponent<Button>().onClick.AddListener(ui.ToggleFunctionsPanel);
         Ui.Button(go.transform, "Exit", "Exit").onClick.AddListener(ui.ExitTerminalInterface);
@@ -421,7 +423,7 @@ public static class GameplayPrefabs
         var pointers = Ui.Rect("Pointers", root.transform, typeof(Canvas)).GetComponent<Canvas>();
         pointers.enabled = false;
         Set(control, ("_PanelHintsUIC", hints.GetComponent<UIController>()), ("pointersCanvas", pointers), ("isTerminalExecuting", Executing),
-            ("_tutorialStartButton", Replay(root.transform, "ReplayTutorial", control.OpenTutorialStart)),
+            ("_tutorialStartButton", Replay(hints.transform, "ReplayTutorial", control.OpenTutorialStart)),
             ("_tutorialTerminalButton", Replay(root.transform, "ReplayTerminalTutorial", control.OpenTutorialTerminal)));
         return root;
     }

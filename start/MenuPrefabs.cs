@@ -32,10 +32,14 @@ public static class MenuPrefabs
         return t;
     }
 
-    /// <summary>A button with a localized label, calling onClick (if any) and holding comps.</summary>
+    /// <summary>The sound a menu button plays as it is released; a clip is an asset, shared.</summary>
+    static readonly AudioClip Click = AudioClip.Create("ButtonClick", 1, 1, 44100, false);
+
+    /// <summary>A button with a localized label and click sound, calling onClick (if any) and holding comps.</summary>
     static Button Button(Transform parent, string name, string phrase, UnityAction onClick, params Type[] comps)
     {
         var b = Ui.Button(parent, name, "", comps);
+        Ui.Add<UI_PlaySFXOnPointerUp>(b.gameObject).SFXToPlay = Click;
         Ui.Set(Ui.Add<LeanLocalizedTextMeshPro>(b.GetComponentInChildren<TextMeshProUGUI>().gameObject), "phraseName", phrase);
         if (onClick != null) b.onClick.AddListener(onClick);
         return b;
@@ -55,8 +59,11 @@ public static class MenuPrefabs
 
     public static GameObject StartMenu(ScriptableValueString language)
     {
-        var p = Ui.Panel("StartMenu", null, typeof(UI_SetLanguage), typeof(UI_LanguageButtonEffects));
+        var p = Ui.Panel("StartMenu", null, typeof(UI_SetLanguage), typeof(UI_LanguageButtonEffects), typeof(UI_CameraChangeMenu));
         var t = p.transform;
+        var menu = p.GetComponent<UI_CameraChangeMenu>();
+        View(p, menu, Vector3.zero);
+        Wire(p, new UnityAction[] { menu.OpenMenu }, menu.CloseMenu);
         Helper<UI_LevelSelectOpenButton>(t, "Play", "Menu_Play");
         Helper<UI_OptionsMenuOpenButton>(t, "Options", "Menu_Options");
         Helper<UI_CreditsMenuOpenButton>(t, "Credits", "Menu_Credits");
@@ -135,7 +142,10 @@ public static class MenuPrefabs
             max.AddListener(sv.UpdateValue);
             var m = Ui.Toggle(row.transform, name + "Mute", "");
             Ui.Set(Ui.Add<LeanLocalizedTextMeshPro>(m.GetComponentInChildren<TextMeshProUGUI>().gameObject), "phraseName", "Menu_Mute");
-            m.onValueChanged.AddListener(v => mute.Value = v);
+            var mt = Ui.Add<ToggleWithScriptableValue>(m.gameObject);
+            mt.value = mute;
+            mt.toggle = m;
+            m.onValueChanged.AddListener(mt.UpdateValue);
         }
         Volume("Sound", "Menu_Sound", sfx, sfxMute);
         Volume("Music", "Menu_Music", music, musicMute);
@@ -164,6 +174,7 @@ public static class MenuPrefabs
         ToggleGroup Group(string name, string field, params (string name, UnityAction<bool> on)[] answers)
         {
             var g = Ui.Go(name, p.transform, typeof(ToggleGroup), typeof(Animator));
+            g.GetComponent<Animator>().DefineState("Buzz", 0.5f);
             Text(g.transform, "Question", "Survey_" + name);
             ((List<Animator>)Ui.Get(s, field)).Add(g.GetComponent<Animator>());
             var group = g.GetComponent<ToggleGroup>();
@@ -265,4 +276,15 @@ public static class MenuPrefabs
         Wire(p, new UnityAction[] { menu.Reset, menu.OpenMenu }, menu.CloseMenu);
         return p;
     }
+}
+
+/// <summary>Stands in for a mute toggle's inspector wiring: the toggle sets its asset, and shows the asset's (saved) value when enabled.</summary>
+public class ToggleWithScriptableValue : MonoBehaviour
+{
+    public ScriptableValueBool value;
+    public Toggle toggle;
+
+    void OnEnable() => toggle.isOn = value;
+
+    public void UpdateValue(bool on) => value.Value = on;
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using CodeBlocks;
 using Cube;
 using TMPro;
 using UnityEngine;
@@ -64,8 +65,8 @@ public class Session
         return (error != null ? "! " + error + "\n" : "") + Screen();
     }
 
-    /// <summary>The visible text of a TMP or uGUI text, without rich-text tags; null for other components.</summary>
-    static string Plain(Component c) => (c is TMP_Text m ? m.text ?? "" : c is Text x ? x.text ?? "" : null) is string s ? Regex.Replace(s, "<[^>]*>", "").Trim() : null;
+    /// <summary>The visible text of a TMP or uGUI text or an input field, without rich-text tags; null for other components.</summary>
+    static string Plain(Component c) => (c is TMP_Text m ? m.text ?? "" : c is Text x ? x.text ?? "" : c is InputField f ? f.text : null) is string s ? Regex.Replace(s, "<[^>]*>", "").Trim() : null;
     static string Name(GameObject g) => g.name.Replace("(Clone)", "").Trim();
 
     /// <summary>Active, and under no disabled canvas.</summary>
@@ -74,14 +75,24 @@ public class Session
 
     bool Shown(string panel) => EngineHost.SceneObjects.Any(g => Name(g) == panel && g.GetComponent<UIController>() is UIController u && Visible(u));
 
-    /// <summary>The visible object with that name, else the clickable object whose visible text that is; interactable ones first when clicking.</summary>
+    /// <summary>The visible object with that name, else the clickable object whose visible text that is; interactable ones first when clicking;
+    /// a code block in the library before one placed, a library stack's placeholder last. "A/B/name or label": only one with, above it, an object
+    /// named A or holding the visible text A (and so for B), the nearest first.</summary>
     static GameObject Find(string nameOrLabel, bool click)
     {
+        var scopes = nameOrLabel.Split('/');
+        nameOrLabel = scopes[^1];
         if (nameOrLabel == "") return null;
         var named = EngineHost.SceneObjects.Where(g => Name(g) == nameOrLabel && Visible(g.transform));
         var labelled = EngineHost.SceneObjects.SelectMany(g => g.GetComponents<Component>()).Where(t => Plain(t) == nameOrLabel && Visible(t))
             .Select(t => t.GetComponentInParent<Selectable>()?.gameObject ?? t.gameObject);
-        return named.Concat(labelled).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.interactable ? 1 : 0).FirstOrDefault();
+        int Aim(GameObject g) => g.GetComponentInParent<CodeBlockPanel>() is CodeBlockPanel p ? (bool)Ui.Get(p, "isPlaceholder") ? 2 : (bool)Ui.Get(p, "inLibrary") ? 0 : 1 : 0;
+        bool Holds(Transform t, string scope) => Name(t.gameObject) == scope || t.GetComponentsInChildren<Component>().Any(c => Plain(c) == scope && Visible(c));
+        // how many parents up the farthest scope is met, or -1
+        int Reach(GameObject g) => scopes[..^1].Select(scope => g.GetComponentsInParent<Transform>(true).ToList().FindIndex(t => Holds(t, scope)))
+            .Aggregate(0, (a, k) => a < 0 || k < 0 ? -1 : Math.Max(a, k));
+        return named.Concat(labelled).Where(g => Reach(g) >= 0).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.interactable ? 1 : 0)
+            .ThenBy(Aim).ThenBy(Reach).FirstOrDefault();
     }
 
     /// <summary>A text as shown: "(off)" after a non-interactable control's label, "[x]" before a checked toggle's; a slider as its name and value.</summary>

@@ -34,14 +34,14 @@ namespace CodeBlocks
         }
 
         /// <summary>
-        /// Function sequences, their children and the conditions area return early, so they never
-        /// get a top divider and Update and OnDrop must not rely on topDivider there.
+        /// Holders inside a function sequence and the conditions area return early, so they never
+        /// get a top divider; a function sequence gets one like the main sequence.
         /// </summary>
         public void Start()
         {
             layoutGroup = GetComponent<VerticalLayoutGroup>();
-            // Skip actions for functions and loops
-            if (tag == "FunctionSequence" || transform.parent.tag == "FunctionSequence" || name == "ConditionsArea")
+            // Skip actions for loops inside functions
+            if (transform.parent.tag == "FunctionSequence" || name == "ConditionsArea")
             {
                 return;
             }
@@ -241,7 +241,7 @@ namespace CodeBlocks
             // Set parent to script holder
             panel.transform.SetParent(transform);
             // Index of placement: selected divider index +1
-            int index = transform.childCount - 2;
+            int index = transform.childCount - 1;
             if (Divider.Highlighted_Divider)
             {
                 index = Divider.Highlighted_Divider.transform.GetSiblingIndex() + 1;
@@ -304,7 +304,7 @@ namespace CodeBlocks
             }
             if (CodeBlockPanel.blockBeingDragged && CodeBlockPanel.blockBeingDragged.functionSection)
             {
-                GameController.Instance.currentCodeInterfacePanel.terminal.currentPlayerCube.numOfFunctionUses++;
+                GameController.Instance.currentCodeInterfacePanel.library.functionsUsed++;
             }
             CodeBlockPanel.blockBeingDragged = null;
 

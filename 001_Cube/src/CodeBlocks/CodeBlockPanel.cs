@@ -112,10 +112,11 @@ namespace CodeBlocks
         }
 
         /// <summary>
-        /// From the library: takes this block (a copy for functions) off its stack, unless it is the
-        /// placeholder, its type is locked or the program runs. From a sequence: takes it out with its
-        /// divider, and a loop with its body and end block, unless removal is barred or the program
-        /// runs. A null event (a forced return) skips those bars and leaves library blocks alone.
+        /// From the library: takes this block (a copy for functions, while uses are left) off its
+        /// stack, unless it is the placeholder, its type is locked or the program runs. From a
+        /// sequence: takes it out with its divider, and a loop with its body and end block, unless
+        /// removal is barred or the program runs. A null event (a forced return) skips those bars
+        /// and leaves library blocks alone.
         /// </summary>
         public void OnBeginDrag(PointerEventData eventData)
         {
@@ -132,7 +133,8 @@ namespace CodeBlocks
                 }
                 if (functionSection)
                 {
-                    if (functionSection.isDraggable)
+                    // A call takes one of the function uses collected.
+                    if (functionSection.isDraggable && Interface.library.functionsUsed < Interface.library.functionUses)
                     {
                         CodeBlockPanel call = Instantiate(this, Interface.transform);
                         if (call.functionSection.slotHolder != functionSection.slotHolder)
@@ -296,6 +298,10 @@ namespace CodeBlocks
                 holder.dividerList.Remove(loopSection.endLoopPanel.loopEndDivider);
                 loopSection.RemoveEndBlock();
                 loopSection.endLoopPanel = null;
+            }
+            if (functionSection)
+            {
+                Interface.library.functionsUsed--;
             }
             holder.codeBlockPanelList.Remove(this);
             holder.dividerList.Remove(bottomDivider);

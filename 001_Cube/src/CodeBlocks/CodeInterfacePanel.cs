@@ -95,7 +95,7 @@ namespace CodeBlocks
 
         public void OpenAnimationFinished()
         {
-            TutorialControl.Instance.SetTutorial(GameController.Instance._currentLevel, Trigger.Terminal);
+            if (GameController.Instance._currentLevel != null) TutorialControl.Instance.SetTutorial(GameController.Instance._currentLevel, Trigger.Terminal);
         }
 
         public void LoadPuzzle(Terminal terminal)

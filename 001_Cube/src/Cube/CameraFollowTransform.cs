@@ -168,8 +168,8 @@ namespace Cube
             float distanceBetweenStartAndEnd = 0;
 
             startPosition = _camTransform.localPosition;
-            camTransComputedForward = _camTransform.forward * zoomForwardDirectionRatio;
-            camTransComputedUpwards = _camTransform.up * zoomUpwardsDirectionRatio;
+            camTransComputedForward = _camTransform.localRotation * Vector3.forward * zoomForwardDirectionRatio;
+            camTransComputedUpwards = _camTransform.localRotation * Vector3.up * zoomUpwardsDirectionRatio;
             // Length of the zoom offset, used to scale the per frame step so zoom speed tracks the
             // configured ratios.
             distanceBetweenStartAndEnd = Vector3.Distance(startPosition, camTransComputedForward + camTransComputedUpwards);
@@ -178,11 +178,8 @@ namespace Cube
             float t = 0f;
             while (t < time)
             {
-                // The zoom state is read on every frame, so changing it mid zoom changes the
-                // direction for the rest of the loop.
-                Vector3 finalDirection = isZoomed.Value ?
-                    _camTransform.localPosition + ((camTransComputedForward + camTransComputedUpwards) - _camTransform.localPosition) :
-                    (_camTransform.localPosition + -camTransComputedForward + -camTransComputedUpwards);
+                // Zooming in moves by the offset from where the zoom started, zooming out moves back by it.
+                Vector3 finalDirection = startPosition + (isZoomed.Value ? 1 : -1) * (camTransComputedForward + camTransComputedUpwards);
 
                 _camTransform.localPosition = CubeMethods.MoveTowards(_camTransform.localPosition, finalDirection,
                     distanceBetweenStartAndEnd * zoomDistance * Time.deltaTime / time, t, time, zoomCurve);

@@ -21,6 +21,7 @@ namespace Cube
         public void Init()
         {
             GameController.Pause();
+            if (_uiController) _uiController.Show();
 
             // Drop the copy from a previous Init so repeated calls don't stack images.
             if (imageObj)

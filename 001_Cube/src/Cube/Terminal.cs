@@ -310,8 +310,9 @@ namespace Cube
             // copied to the player.
             targetRobot.gameObject.SetActive(false);
             codeInterfacePanel.library.ClearCodeBlocks();
-            StartCoroutine(DisableCodeBlockInterfaceDelayed());
-            currentPlayerCube.gameObject.SetActive(true);
+            // Leaving the level from a terminal shows neither the HUD nor the cube in the menus.
+            if (!returningToMainMenu) StartCoroutine(DisableCodeBlockInterfaceDelayed());
+            currentPlayerCube.gameObject.SetActive(!returningToMainMenu);
             CameraFollowTransform camFollow = camContainer.GetComponent<CameraFollowTransform>();
 
             if (puzzleCompleted)
