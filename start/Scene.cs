@@ -41,7 +41,8 @@ public static class Scene
         var audio = Root("Audio", typeof(AudioController), typeof(AudioClipList));
         var ac = audio.GetComponent<AudioController>();
         Ui.Set(ac, "_sfxSourceCount", 8);
-        Ui.Set(ac, "_musicSourceCount", 2);
+        // one music source: a new track takes it over (PlayMusic never stops the one before)
+        Ui.Set(ac, "_musicSourceCount", 1);
         Ui.Set(ac, "sfxValue", sfx); Ui.Set(ac, "sfxMute", sfxMute);
         Ui.Set(ac, "musicValue", music); Ui.Set(ac, "musicMute", musicMute);
         var clips = audio.GetComponent<AudioClipList>();

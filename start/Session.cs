@@ -54,10 +54,10 @@ public class Session
                 var words = arg.Split(' ');
                 int k = Enumerable.Range(1, Math.Max(words.Length - 1, 0)).FirstOrDefault(i =>
                     Find(string.Join(' ', words.Take(i)), false) && (parts[0] == "type" || Find(string.Join(' ', words.Skip(i)), false)));
-                var a = k > 0 ? Find(string.Join(' ', words.Take(k)), false) : null;
+                var a = k > 0 ? Find(string.Join(' ', words.Take(k)), parts[0] == "type") : null;
                 if (!a) { error = "not found: " + arg; break; }
                 if (parts[0] == "type") StandInDevice.Type(a, string.Join(' ', words.Skip(k)));
-                else StandInDevice.Drag(a, Find(string.Join(' ', words.Skip(k)), false));
+                else StandInDevice.Drag(a, Gap(Find(string.Join(' ', words.Skip(k)), false)));
                 break;
             default: error = "unknown command: " + parts[0]; break;
         }
@@ -75,8 +75,8 @@ public class Session
 
     bool Shown(string panel) => EngineHost.SceneObjects.Any(g => Name(g) == panel && g.GetComponent<UIController>() is UIController u && Visible(u));
 
-    /// <summary>The visible object with that name, else the clickable object whose visible text that is; interactable ones first when clicking;
-    /// a code block in the library before one placed, a library stack's placeholder last. "A/B/name or label": only one with, above it, an object
+    /// <summary>The visible object with that name, else the clickable object whose visible text that is; interactable ones first when clicking or typing;
+    /// a code block in the library (its stack's placeholder after the others) before one placed. "A/B/name or label": only one with, above it, an object
     /// named A or holding the visible text A (and so for B), the nearest first.</summary>
     static GameObject Find(string nameOrLabel, bool click)
     {
@@ -86,14 +86,19 @@ public class Session
         var named = EngineHost.SceneObjects.Where(g => Name(g) == nameOrLabel && Visible(g.transform));
         var labelled = EngineHost.SceneObjects.SelectMany(g => g.GetComponents<Component>()).Where(t => Plain(t) == nameOrLabel && Visible(t))
             .Select(t => t.GetComponentInParent<Selectable>()?.gameObject ?? t.gameObject);
-        int Aim(GameObject g) => g.GetComponentInParent<CodeBlockPanel>() is CodeBlockPanel p ? (bool)Ui.Get(p, "isPlaceholder") ? 2 : (bool)Ui.Get(p, "inLibrary") ? 0 : 1 : 0;
+        int Aim(GameObject g) => g.GetComponentInParent<CodeBlockPanel>() is CodeBlockPanel p ? (bool)Ui.Get(p, "isPlaceholder") ? 1 : (bool)Ui.Get(p, "inLibrary") ? 0 : 2 : 0;
         bool Holds(Transform t, string scope) => Name(t.gameObject) == scope || t.GetComponentsInChildren<Component>().Any(c => Plain(c) == scope && Visible(c));
         // how many parents up the farthest scope is met, or -1
         int Reach(GameObject g) => scopes[..^1].Select(scope => g.GetComponentsInParent<Transform>(true).ToList().FindIndex(t => Holds(t, scope)))
             .Aggregate(0, (a, k) => a < 0 || k < 0 ? -1 : Math.Max(a, k));
-        return named.Concat(labelled).Where(g => Reach(g) >= 0).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.interactable ? 1 : 0)
+        return named.Concat(labelled).Where(g => Reach(g) >= 0).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.IsInteractable() ? 1 : 0)
             .ThenBy(Aim).ThenBy(Reach).FirstOrDefault();
     }
+
+    /// <summary>A drop aimed at a placed code block goes into the gap under it (under a loop's top: into the loop; under its End: after it).</summary>
+    static GameObject Gap(GameObject target) =>
+        (target.GetComponentInParent<CodeBlockPanel>() is CodeBlockPanel p && !(bool)Ui.Get(p, "inLibrary") ? Ui.Get(p, "bottomDivider")
+            : target.GetComponentInParent<EndLoopPanel>() is EndLoopPanel e ? Ui.Get(e, "loopEndDivider") : null) is Divider d && d ? d.gameObject : target;
 
     /// <summary>A text as shown: "(off)" after a non-interactable control's label, "[x]" before a checked toggle's; a slider as its name and value.</summary>
     static string Shows(Component c)
@@ -102,7 +107,7 @@ public class Session
         var text = Plain(c);
         var control = c.GetComponentInParent<Selectable>();
         if (text == "" || !control) return text;
-        return (control is Toggle t && t.isOn ? "[x] " : "") + text + (control.interactable ? "" : " (off)");
+        return (control is Toggle t && t.isOn ? "[x] " : "") + text + (control.IsInteractable() ? "" : " (off)");
     }
 
     /// <summary>A line per shown panel with its visible texts; while a level is loaded, the player's and robots' grid positions.</summary>

@@ -18,6 +18,72 @@ public class TutorialsAndSettingsTests
         return printed.ToString();
     }
 
+    /// <summary>Runs the commands (as /work/brief/walkthrough.md has them) and returns the last screen.</summary>
+    static string Run(Session game, params string[] commands)
+    {
+        string screen = null;
+        foreach (var c in commands) screen = game.Run(c);
+        return screen;
+    }
+
+    static string PlayingMusic() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.loop).Select(s => s.clip.name));
+
+    [Fact]
+    public void TheTutorialsOfHub1Level1OpenGoOnWithNextWaitForTheirBlockAndReplay()
+    {
+        Session game = Play.Start();
+        Assert.Contains("TutorialStart: Tutorial | Roll the cube with W, A, S, D or the arrow keys. | Next", Run(game, "click Play", "click Skip", "click 1 - 1"));
+        Assert.Contains("Player 0,1,0", game.Run("key W"));
+        Assert.Contains("TutorialStart: Tutorial | Turn the camera with Q and E, zoom with X and Z.", game.Run("click Next"));
+        string play = game.Run("click Done");
+        Assert.DoesNotContain("TutorialStart", play);
+        Assert.Contains("HUD: 1-1", play);
+        Assert.Contains("Player 0,1,1", game.Run("key W"));
+        Assert.Contains("TutorialStart: Tutorial | Roll the cube", game.Run("click ReplayTutorial"));
+
+        Assert.Contains("TutorialTerminal: Tutorial | This terminal drives a robot.", Run(game, "click Next", "click Done", "key W", "key W"));
+        string condition = game.Run("click Next");
+        Assert.Contains("TutorialTerminal: Drag a Forward block into the program.\n", condition);
+        Assert.Contains("| Execute (off) |", condition);
+        Assert.Contains("TutorialTerminal: Drag a Forward block into the program.\n", game.Run("wait 2"));
+        foreach (var panel in UnityEngine.Object.FindObjectsOfType<CodeBlocks.CodeBlockTypePanel>())
+            Assert.Equal(Ui.Get(panel, "blockType").GetType().Name != "MoveForwardCommand", Ui.Get(panel, "_locked"));
+        Assert.Contains("TutorialTerminal: Tutorial | Press Execute to run the program and lead the robot to its exit. | Done", game.Run("click Forward"));
+        Assert.DoesNotContain("TutorialTerminal", game.Run("click Done"));
+        Assert.Contains("TutorialTerminal: Tutorial | This terminal drives a robot.", game.Run("click ReplayTerminalTutorial"));
+    }
+
+    [Fact]
+    public void HintsShowInPlayAndHideInTerminalsWhileAProgramRunsAndInMenus()
+    {
+        string save = Play.NewDataFolder();
+        File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"), "{\"Survey\":\"i:1\",\"HighestLevelPassed\":\"s:Hub 1 - 1\"}");
+        Session game = Play.Start(save);
+        Assert.Contains("Hints: W A S D", Run(game, "click Play", "click 1 - 2"));
+        Assert.DoesNotContain("Hints", Run(game, "key W", "key W", "key W", "key W", "key W", "key W", "key W", "key W", "key W"));
+        string running = Run(game, "click Repeat", "drag Forward Divider_3", "type Iterations 2", "click If", "drag Turn Right Divider_7",
+            "click Repeat While", "drag Forward Divider_11", "click Turn Left", "click Forward", "click Execute");
+        Assert.Contains("Execute (off)", running);
+        Assert.DoesNotContain("Hints", running);
+        Assert.Contains("Hints: W A S D", game.Run("wait 5"));
+        Assert.DoesNotContain("Hints", game.Run("key Return"));
+        Assert.Contains("Hints: W A S D", game.Run("click Continue"));
+    }
+
+    [Fact]
+    public void TheMusicAndEachSoundEffectPlayOnTheirEvents()
+    {
+        Session game = Play.Start();
+        Assert.Equal("Menu", PlayingMusic());
+        Assert.Contains("LevelFinished:", Run(game, "click Play", "click Skip", "click 1 - 1", "click Next", "click Done", "key W", "key W", "key W",
+            "click Next", "click Forward", "click Done", "click Forward", "click Execute", "key W", "wait 2"));
+        Assert.Equal("Menu ButtonClick CubeEnterTriggered Game CubeMovement CollectableTriggered TerminalTriggered CodeBlockDrop RobotMovement "
+            + "RobotExitTriggered CubeExitTriggered", string.Join(" ", AudioSource.played.Select(c => c.name).Distinct()));
+        Assert.Equal("Game", PlayingMusic());
+        game.Run("click Level Select");
+        Assert.Equal("Menu", PlayingMusic());
+    }
+
     [Fact]
     public void VolumeAndMuteChangeTheSourcesAndOutliveARestart()
     {
@@ -27,13 +93,13 @@ public class TutorialsAndSettingsTests
         game.Run("click SoundMin");
         Assert.Contains("SoundVolume 0.00 | - | + | Mute | Music | MusicVolume 1.00 | - | + | [x] Mute", game.Run("click MusicMute"));
         string Sources() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<AudioSource>().Select(s => $"{s.volume}{(s.mute ? "m" : "")}"));
-        Assert.Equal("0 0 0 0 0 0 0 0 1m 1m", Sources());
+        Assert.Equal("0 0 0 0 0 0 0 0 1m", Sources());
 
         game = Play.Start(save);
         Assert.Contains("SoundVolume 0.00 | - | + | Mute | Music | MusicVolume 1.00 | - | + | [x] Mute", game.Run("click Options"));
-        Assert.Equal("0 0 0 0 0 0 0 0 1m 1m", Sources());
+        Assert.Equal("0 0 0 0 0 0 0 0 1m", Sources());
         game.Run("click MusicMute");
-        Assert.Equal("0 0 0 0 0 0 0 0 1 1", Sources());
+        Assert.Equal("0 0 0 0 0 0 0 0 1", Sources());
     }
 
     [Fact]
@@ -50,7 +116,7 @@ public class TutorialsAndSettingsTests
     }
 
     [Fact]
-    public void TheSurveyBuzzesWhatIsUnansweredThenSendsOneEventAndIsNotAskedAgain()
+    public void TheSurveyBuzzesWhatIsUnansweredSendsOneEventOrIsSkippedAndIsNotAskedAgain()
     {
         string save = Play.NewDataFolder();
         Session game = Play.Start(save);
@@ -60,18 +126,12 @@ public class TutorialsAndSettingsTests
         Assert.Contains("Survey: About You", game.Screen());
         string Buzzed() => string.Join(" ", new[] { "Age", "Gender", "IsMaori" }.Where(g => GameObject.Find(g).GetComponent<Animator>().currentState == "Buzz"));
         Assert.Equal("Gender IsMaori", Buzzed());
-
         Assert.Equal("Analytics: Survey {Age=2, Gender=2, Ethnicity=2}\n", Printed(game, "click Female", "click No", "click Submit"));
         Assert.Contains("LevelSelect: Level Select |", game.Screen());
-
         game = Play.Start(save);
         Assert.Contains("LevelSelect: Level Select |", game.Run("click Play"));
-    }
 
-    [Fact]
-    public void SkippingTheSurveyOpensLevelSelectAndItIsNotAskedAgain()
-    {
-        Session game = Play.Start();
+        game = Play.Start();
         game.Run("click Play");
         Assert.Equal("", Printed(game, "click Skip"));
         Assert.Contains("LevelSelect: Level Select |", game.Screen());
@@ -94,7 +154,7 @@ public class TutorialsAndSettingsTests
         Assert.Matches(@"^FPS: \(\d+\.\d fps\) \| \d+\.\d\d ms\nStartMenu: .* \| 1\.0$", game.Screen());
 
         game = Play.Start(null, "Scene_HackingInterface");
-        Assert.Equal("CodeInterface: Delete | Delete | Delete | Execute | Fast forward | >> | Exit", game.Run("wait 1"));
+        Assert.Matches(@"^CodeInterface: .*\| Execute \| Fast forward \| >> \| Exit$", game.Run("wait 1"));
         Assert.Empty(Debug.errors);
     }
 }

@@ -164,7 +164,8 @@ namespace UnityEngine
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (!Receives<T>(c)) continue;
-                call((T)(object)c, ped);
+                // A handler's exception is logged and the event goes on, as in Unity.
+                try { call((T)(object)c, ped); } catch (Exception e) { Debug.LogException(e); }
                 sent = true;
             }
             return sent ? go : null;

@@ -59,7 +59,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Material material { get => _materials.Length > 0 ? _materials[0] : null; set => _materials = new[] { value }; }
         public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => _materials; set => _materials = value; }
+        public Material[] materials { get => (Material[])_materials.Clone(); set => _materials = value; } // a copy, as Unity gives
         public Material[] sharedMaterials { get => _materials; set => _materials = value; }
         public bool isVisible => enabled && gameObject.activeInHierarchy;
     }

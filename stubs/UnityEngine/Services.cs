@@ -142,12 +142,31 @@ namespace UnityEngine
         public Transform transform => collider ? collider.transform : null;
     }
 
-    // no physics scene: nothing is ever hit
+    // a ray meets the enabled box colliders of active objects in the layers asked, as boxes along the axes (the level's blocks
+    // turn by quarter turns only); the other queries hit nothing
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
         public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => 0;
+            int layerMask = DefaultRaycastLayers)
+        {
+            int n = 0;
+            Vector3 d = direction.normalized;
+            foreach (var box in EngineHost.SceneObjects.Where(g => g.activeInHierarchy && (layerMask & 1 << g.layer) != 0).SelectMany(g => g.GetComponents<BoxCollider>()))
+            {
+                Vector3 c = box.transform.TransformPoint(box.center), h = Vector3.Scale(box.size, box.transform.lossyScale) / 2;
+                float near = 0, far = maxDistance;
+                for (int i = 0; i < 3; i++)
+                {
+                    float a = (c[i] - Math.Abs(h[i]) - origin[i]) / d[i], b = (c[i] + Math.Abs(h[i]) - origin[i]) / d[i];
+                    if (float.IsNaN(a) || float.IsNaN(b)) far = -1; // along the face plane: counted as a miss
+                    near = Math.Max(near, Math.Min(a, b));
+                    far = Math.Min(far, Math.Max(a, b));
+                }
+                if (box.enabled && near <= far && n < results.Length) results[n++] = new RaycastHit { collider = box, distance = near, point = origin + d * near };
+            }
+            return n;
+        }
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers) => 0;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,

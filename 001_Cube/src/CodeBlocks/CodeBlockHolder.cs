@@ -40,7 +40,7 @@ namespace CodeBlocks
         public void Start()
         {
             layoutGroup = GetComponent<VerticalLayoutGroup>();
-            // Skip actions for loops inside functions
+            // Skip actions for holders inside functions and for the conditions area
             if (transform.parent.tag == "FunctionSequence" || name == "ConditionsArea")
             {
                 return;

@@ -81,11 +81,15 @@ namespace CodeBlocks
         }
 
         /// <summary>
-        /// Shows the function's blocks here for editing, in place of the holder shown before.
+        /// Shows the function's blocks here for editing, in place of the holder shown before (if
+        /// its function was not deleted).
         /// </summary>
         internal void DisplayFunction(FunctionCodeBlockSection functionSection)
         {
-            codeBlockHolder.gameObject.SetActive(false);
+            if (codeBlockHolder)
+            {
+                codeBlockHolder.gameObject.SetActive(false);
+            }
             codeBlockHolder = functionSection.slotHolder;
             codeBlockHolder.sequencePanel = this;
             codeBlockHolder.transform.SetParent(scrollRect.content, false);
@@ -106,7 +110,6 @@ namespace CodeBlocks
             }
             run = null;
             SetExecuting(false);
-            TutorialControl.Instance.ShowHints();
         }
 
         /// <summary>

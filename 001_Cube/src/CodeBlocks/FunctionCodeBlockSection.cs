@@ -30,12 +30,13 @@ namespace CodeBlocks
         }
 
         /// <summary>
-        /// Returns this function's blocks to the library, then destroys every section of this
-        /// function.
+        /// Returns this function's blocks to the library, then destroys its program and every
+        /// section of this function.
         /// </summary>
         public void DeleteFunction()
         {
             slotHolder.ReturnBlocksToLibrary();
+            Destroy(slotHolder.gameObject);
             FunctionCodeBlockSection[] functionsArray = FindObjectsOfType<FunctionCodeBlockSection>();
             foreach (FunctionCodeBlockSection section in functionsArray.Where(s => s.functionNumber == functionNumber).ToList())
             {

@@ -96,7 +96,8 @@ namespace Cube
             // restore its starting position.
             if (!Terminal.movableCubeStartingMap.ContainsKey(blockInForwardPosition.WorldObject))
             {
-                GameObject startingClone = Instantiate(blockInForwardPosition.WorldObject);
+                // Beside the cube in the level, so that it goes with the level.
+                GameObject startingClone = Instantiate(blockInForwardPosition.WorldObject, blockInForwardPosition.WorldObject.transform.parent);
                 startingClone.SetActive(false);
                 Terminal.movableCubeStartingMap.Add(blockInForwardPosition.WorldObject, startingClone);
             }

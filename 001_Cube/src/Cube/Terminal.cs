@@ -187,7 +187,8 @@ namespace Cube
                 // state for reset.
                 if (!bombStartingMap.ContainsKey(b.gameObject))
                 {
-                    GameObject startingClone = Instantiate(b.gameObject);
+                    // Beside the bomb in the level, so that it goes with the level.
+                    GameObject startingClone = Instantiate(b.gameObject, b.transform.parent);
                     startingClone.SetActive(false);
                     bombStartingMap.Add(b.gameObject, startingClone);
                 }
@@ -270,13 +271,13 @@ namespace Cube
                     Grid3 indexAtOriginalPosition = level.WorldPositionToLevelIndex(originalPosition);
                     Destroy(obj);
                     // The level grid is updated alongside the objects, clearing the old cell and
-                    // placing a new MovableCube block at the start cell.
+                    // placing a new block at the start cell.
                     level._blocks[indexAtOriginalPosition.x, indexAtOriginalPosition.y, indexAtOriginalPosition.z] = null;
 
                     //Add Back To Start Position
                     Grid3 indexAtStartingClonePosition = level.WorldPositionToLevelIndex(startingClonePosition);
-                    // Every restored object is registered as a MovableCube, bombs included.
-                    Block newStartingPositionBlock = new Block(BlockTypes.MovableCube, startingClonePosition);
+                    // A restored object is registered as the bomb or movable cube it is.
+                    Block newStartingPositionBlock = new Block(startingClone.GetComponent<BombMovement>() ? BlockTypes.Bomb : BlockTypes.MovableCube, startingClonePosition);
                     level._blocks[indexAtStartingClonePosition.x, indexAtStartingClonePosition.y, indexAtStartingClonePosition.z] = newStartingPositionBlock;
                     newStartingPositionBlock.WorldObject = startingClone;
                     newStartingPositionBlock.WorldObject.SetActive(true);
