@@ -150,7 +150,9 @@ public class MenuJobsTests : IDisposable
         Assert.Contains("LevelSelect: Level Select |", screen);
         Assert.DoesNotContain("HUD", screen);
         Assert.DoesNotContain("Hints", screen);
+        Assert.DoesNotContain("TutorialTerminal", screen);
         Assert.False(SpawnDependencies.Player.activeSelf);
+        Assert.Empty(Debug.errors);
     }
 
     [Fact]

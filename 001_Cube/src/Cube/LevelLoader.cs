@@ -117,6 +117,7 @@ namespace Cube
 
         internal static void UnloadCurrentLevel()
         {
+            TutorialControl.Instance.CloseTutorials();
             TutorialControl.Instance.ClearTutorials();
             UnloadLevel(GameController.Instance._currentLevel);
         }
