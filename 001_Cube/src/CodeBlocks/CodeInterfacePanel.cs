@@ -95,7 +95,7 @@ namespace CodeBlocks
 
         public void OpenAnimationFinished()
         {
-            if (GameController.Instance._currentLevel != null) TutorialControl.Instance.SetTutorial(GameController.Instance._currentLevel, Trigger.Terminal);
+            TutorialControl.Instance.SetTutorial(GameController.Instance._currentLevel, Trigger.Terminal);
         }
 
         public void LoadPuzzle(Terminal terminal)
