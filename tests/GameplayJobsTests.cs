@@ -4,6 +4,7 @@ using CodeBlocks;
 using Cube;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Moving the cube, the camera, collectables, terminals, programs and the robot (issue 10), played through the start in the
 /// shipped levels (/work/brief/levels.md).</summary>
@@ -21,9 +22,6 @@ public class GameplayJobsTests
         Run(game, passed == null ? new[] { "click Play", "click Skip", "click 1 - 1", "click Next", "click Done" } : new[] { "click Play", "click " + level });
         return game;
     }
-
-    /// <summary>Runs the commands in turn and returns the last screen.</summary>
-    static string Run(Session game, params string[] commands) => commands.Select(game.Run).ToList().Last();
 
     [Fact]
     public void TheKeysRollTheCubeOneCellRelativeToTheCameraOverEdgesAndOneMoveAtATime()

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>The start menu, level select, options, credits, pause and the end-of-level panels (issue 9), played through the start.</summary>
 public class MenuJobsTests : IDisposable
 {
-    /// <summary>The shipped levels played as /work/brief/walkthrough.md has them: hub 1 level 1's start tutorial, then each
+    /// <summary>The shipped levels (README.md) played through: hub 1 level 1's start tutorial, then each
     /// level from its spawn to the moment its finished panel opens (its buttons not yet shown).</summary>
     static readonly string[] Tutorial = { "click Next", "click Done" };
     static readonly string[] Finish11 = { "key W", "key W", "key W", "click Next", "click Forward", "click Done", "click Forward",
@@ -40,7 +40,7 @@ public class MenuJobsTests : IDisposable
     static string Covered() => SpawnDependencies.TransitionPanel.CanvasComponent.enabled ? "" : " uncovered";
 
     /// <summary>Runs the commands in turn and returns the last screen.</summary>
-    static string Run(Session game, params string[] commands) => Shown(commands.Select(game.Run).ToList().Last());
+    static string Run(Session game, params string[] commands) => Shown(Play.Run(game, commands));
 
     /// <summary>The screen without the FPS display's line.</summary>
     static string Shown(string screen) => string.Join("\n", screen.Split('\n').Where(l => !l.StartsWith("FPS: ")));

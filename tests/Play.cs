@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // The engine stand-in keeps one scene in static state: the tests run one after another.
@@ -15,4 +16,7 @@ static class Play
     }
 
     public static string NewDataFolder() => Directory.CreateTempSubdirectory("cube-test").FullName;
+
+    /// <summary>Runs the commands in turn and returns the last screen.</summary>
+    public static string Run(Session game, params string[] commands) => commands.Select(game.Run).ToList().Last();
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>Tutorials and hints, sound and settings, language, survey, links and the debug helpers (issue 11), played through the start.</summary>
 public class TutorialsAndSettingsTests
@@ -18,13 +19,6 @@ public class TutorialsAndSettingsTests
         return printed.ToString();
     }
 
-    /// <summary>Runs the commands (as /work/brief/walkthrough.md has them) and returns the last screen.</summary>
-    static string Run(Session game, params string[] commands)
-    {
-        string screen = null;
-        foreach (var c in commands) screen = game.Run(c);
-        return screen;
-    }
 
     static string PlayingMusic() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.loop).Select(s => s.clip.name));
 
