@@ -7,7 +7,7 @@ using Xunit;
 using static Play;
 
 /// <summary>Moving the cube, the camera, collectables, terminals, programs and the robot (issue 10), played through the start in the
-/// shipped levels (/work/brief/levels.md).</summary>
+/// shipped levels (README.md).</summary>
 public class GameplayJobsTests
 {
     static readonly string[] ToTerminal12 = Enumerable.Repeat("key W", 9).ToArray();
