@@ -184,6 +184,10 @@ public class GameplayJobsTests
         Assert.EndsWith("Robot_2 0,1,5", Run(game, "wait 2"));
         Run(game, "click Exit", "key W");
         Assert.Contains("Forward | 1 | Forward | 1 | Walk | Delete | 0 | 1 | Execute |", Run(game, "key S"));
+        // deleting a function whose call is placed takes the call out and gives its use back
+        Run(game, "drag Walk Program/Divider_1");
+        Assert.DoesNotContain("Walk", Run(game, "click Walk/Delete"));
+        Assert.Equal(0, Object.FindObjectOfType<CodeBlockLibraryPanel>().functionsUsed);
         Assert.Empty(Debug.errors);
     }
 

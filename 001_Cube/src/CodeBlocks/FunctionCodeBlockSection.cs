@@ -31,7 +31,8 @@ namespace CodeBlocks
 
         /// <summary>
         /// Returns this function's blocks to the library, then destroys its program and every
-        /// section of this function.
+        /// section of this function, its calls placed in a program taken out first so their uses
+        /// come back.
         /// </summary>
         public void DeleteFunction()
         {
@@ -40,6 +41,8 @@ namespace CodeBlocks
             FunctionCodeBlockSection[] functionsArray = FindObjectsOfType<FunctionCodeBlockSection>();
             foreach (FunctionCodeBlockSection section in functionsArray.Where(s => s.functionNumber == functionNumber).ToList())
             {
+                CodeBlockPanel call = section.GetComponent<CodeBlockPanel>();
+                if (call && !call.InLibrary) { call.OnBeginDrag(null); call.OnEndDrag(null); }
                 Destroy(section.gameObject);
             }
         }
