@@ -75,16 +75,16 @@ public class GameplayJobsTests
     public void CollectablesGiveBlocksOrFunctionUsesAndCountDownAndATerminalWithSomeLeftWarnsEachTimeAndStaysShut()
     {
         Session game = In("1 - 1");
-        Run(game, "key D", "key W", "key W", "key W");
+        Run(game, "key D", "key W", "key W", "key W", "key W");
         string warned = Run(game, "key A");
+        Assert.Contains("CollectablesWarning: Collect every code block before using the terminal. | 3 | OK", warned);
+        Assert.DoesNotContain("CodeInterface", warned);
+        Assert.EndsWith("Player 0,1,3", Run(game, "click OK", "key S"));
+        warned = Run(game, "key W");
         Assert.Contains("CollectablesWarning: Collect every code block before using the terminal. | 2 | OK", warned);
         Assert.DoesNotContain("CodeInterface", warned);
-        Assert.EndsWith("Player 0,1,2", Run(game, "click OK", "key S"));
-        warned = Run(game, "key W");
-        Assert.Contains("CollectablesWarning: Collect every code block before using the terminal. | 1 | OK", warned);
-        Assert.DoesNotContain("CodeInterface", warned);
-        Run(game, "click OK", "key S", "key S", "key W");
-        Assert.Contains("CodeInterface: Forward | 2 | Forward | 2 | Forward | 2 |", Run(game, "key W"));
+        Run(game, "click OK", "key S", "key S", "key S", "key W", "key W");
+        Assert.Contains("CodeInterface: Forward | 2 | Forward | 2 | Forward | 2 | Turn Right | 1 |", Run(game, "key W"));
 
         game = In("2 - 1");
         Assert.Contains("HUD: 2-1 | Blocks left | 3\n", game.Screen());
@@ -226,10 +226,10 @@ public class GameplayJobsTests
         Assert.True(fast.frames < normal.frames * 0.7, fast.frames + " frames fast, " + normal.frames + " not");
 
         game = In("1 - 1");
-        Run(game, "key W", "key W", "key W", "click Next", "click Forward", "click Done", "click Forward");
+        Run(game, "key W", "key W", "key W", "key W", "click Next", "click Forward", "click Done", "click Forward");
         string done = Run(game, "click Execute");
         Assert.DoesNotContain("CodeInterface", done);
-        Assert.EndsWith("Player 0,1,5", done);
+        Assert.EndsWith("Player 0,1,6", done);
         Assert.Empty(Debug.errors);
     }
 
@@ -284,8 +284,8 @@ public class GameplayJobsTests
     {
         string save = Play.NewDataFolder();
         Session game = Play.Start(save);
-        Run(game, "click Play", "click Skip", "click 1 - 1", "click Next", "click Done", "key W", "key W", "key W", "click Next", "click Forward", "click Done",
-            "click Forward", "click Execute");
+        Run(game, "click Play", "click Skip", "click 1 - 1", "click Next", "click Done", "key W", "key W", "key W", "key W", "click Next", "click Forward",
+            "click Done", "click Forward", "click Execute");
         Assert.Contains("LevelFinished: Level Complete!", Run(game, "key W", "wait 1"));
 
         game = Play.Start(save);

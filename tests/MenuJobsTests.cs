@@ -12,8 +12,8 @@ public class MenuJobsTests : IDisposable
     /// <summary>The shipped levels (README.md) played through: hub 1 level 1's start tutorial, then each
     /// level from its spawn to the moment its finished panel opens (its buttons not yet shown).</summary>
     static readonly string[] Tutorial = { "click Next", "click Done" };
-    static readonly string[] Finish11 = { "key W", "key W", "key W", "click Next", "click Forward", "click Done", "click Forward",
-        "click Execute", "key W", "wait 0.25" };
+    static readonly string[] Finish11 = { "key W", "key W", "key W", "key W", "click Next", "click Forward", "click Done",
+        "click Forward", "click Execute", "key W", "wait 0.25" };
     static readonly string[] Finish12 = { "key W", "key W", "key W", "key W", "key W", "key W", "key W", "key W", "key W",
         "click Repeat", "drag Forward Divider_3", "type Iterations 2", "click If", "drag Turn Right Divider_7", "click Repeat While",
         "drag Forward Divider_11", "click Turn Left", "click Forward", "click Execute", "wait 5", "key W", "wait 0.25" };
@@ -144,7 +144,7 @@ public class MenuJobsTests : IDisposable
     public void LeavingALevelFromInsideATerminalLeavesNeitherTheHudNorTheCubeInTheMenus()
     {
         Session game = AtLevelSelect();
-        Assert.DoesNotContain("HUD", Run(game, "click 1 - 1", "click Next", "click Done", "key W", "key W", "key W"));
+        Assert.DoesNotContain("HUD", Run(game, "click 1 - 1", "click Next", "click Done", "key W", "key W", "key W", "key W"));
         Assert.Contains("Pause: Paused |", Run(game, "key Return"));
         string screen = Run(game, "click LevelSelect");
         Assert.Contains("LevelSelect: Level Select |", screen);

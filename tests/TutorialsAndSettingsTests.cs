@@ -35,15 +35,23 @@ public class TutorialsAndSettingsTests
         Assert.Contains("Player 0,1,1", game.Run("key W"));
         Assert.Contains("TutorialStart: Tutorial | Roll the cube", game.Run("click ReplayTutorial"));
 
-        Assert.Contains("TutorialTerminal: Tutorial | This terminal drives a robot.", Run(game, "click Next", "click Done", "key W", "key W"));
+        Assert.Contains("TutorialTerminal: Tutorial | This terminal drives a robot.", Run(game, "click Next", "click Done", "key W", "key W", "key W"));
         string condition = game.Run("click Next");
         Assert.Contains("TutorialTerminal: Drag a Forward block into the program.\n", condition);
-        Assert.Contains("| Execute (off) |", condition);
+        Assert.Contains("| Turn Right | 1 | Turn Right | 1 | Function #1 (off) |", condition);
+        Assert.Contains("| 0 | 0 | Execute (off) |", condition);
         Assert.Contains("TutorialTerminal: Drag a Forward block into the program.\n", game.Run("wait 2"));
-        foreach (var panel in UnityEngine.Object.FindObjectsOfType<CodeBlocks.CodeBlockTypePanel>())
-            Assert.Equal(Ui.Get(panel, "blockType").GetType().Name != "MoveForwardCommand", Ui.Get(panel, "_locked"));
-        Assert.Contains("TutorialTerminal: Tutorial | Press Execute to run the program and lead the robot to its exit. | Done", game.Run("click Forward"));
+        // the page waits for a Forward: Turn Right, clicked or dragged in, stays in the library
+        string locked = Run(game, "click Turn Right", "drag Turn Right Program/Divider_1");
+        Assert.Contains("TutorialTerminal: Drag a Forward block into the program.\n", locked);
+        Assert.Contains("| Turn Right | 1 | Turn Right | 1 | Function #1 (off) |", locked);
+        Assert.Contains("| 0 | 0 | Execute (off) |", locked);
+        string next = game.Run("click Forward");
+        Assert.Contains("TutorialTerminal: Tutorial | Press Execute to run the program and lead the robot to its exit. | Done", next);
+        Assert.Contains("| 0 | 0 | Forward | Execute |", next);
         Assert.DoesNotContain("TutorialTerminal", game.Run("click Done"));
+        Assert.Contains("| Turn Right | 0 | Function #1 | Delete | Function #2 | Delete | Function #3 | Delete | 0 | 0 | Turn Right | Forward | Execute |",
+            game.Run("drag Turn Right Program/Divider_1"));
         Assert.Contains("TutorialTerminal: Tutorial | This terminal drives a robot.", game.Run("click ReplayTerminalTutorial"));
     }
 
@@ -70,7 +78,7 @@ public class TutorialsAndSettingsTests
         Session game = Play.Start();
         Assert.Equal("Menu", PlayingMusic());
         Assert.Contains("LevelFinished:", Run(game, "click Play", "click Skip", "click 1 - 1", "click Next", "click Done", "key W", "key W", "key W",
-            "click Next", "click Forward", "click Done", "click Forward", "click Execute", "key W", "wait 2"));
+            "key W", "click Next", "click Forward", "click Done", "click Forward", "click Execute", "key W", "wait 2"));
         Assert.Equal("Menu ButtonClick CubeEnterTriggered Game CubeMovement CollectableTriggered TerminalTriggered CodeBlockDrop RobotMovement "
             + "RobotExitTriggered CubeExitTriggered", string.Join(" ", AudioSource.played.Select(c => c.name).Distinct()));
         Assert.Equal("Game", PlayingMusic());
