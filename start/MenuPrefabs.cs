@@ -132,14 +132,12 @@ public static class MenuPrefabs
             var sv = Ui.Add<SliderWithScriptableValue>(s.gameObject);
             Ui.Set(sv, "value", value);
             Ui.Set(sv, "slider", s);
+            // the slider's value-changed event sets the value (setting the slider from the value again changes nothing, so it stops there)
+            UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(s.onValueChanged, sv.UpdateValue);
             var setter = Ui.Add<UI_SliderValueSetter>(s.gameObject);
             setter.SliderUI = s;
-            var min = Ui.Button(row.transform, name + "Min", "-").onClick;
-            min.AddListener(setter.ChangeSliderToMinValue);
-            min.AddListener(sv.UpdateValue);
-            var max = Ui.Button(row.transform, name + "Max", "+").onClick;
-            max.AddListener(setter.ChangeSliderToMaxValue);
-            max.AddListener(sv.UpdateValue);
+            Ui.Button(row.transform, name + "Min", "-").onClick.AddListener(setter.ChangeSliderToMinValue);
+            Ui.Button(row.transform, name + "Max", "+").onClick.AddListener(setter.ChangeSliderToMaxValue);
             var m = Ui.Toggle(row.transform, name + "Mute", "");
             Ui.Set(Ui.Add<LeanLocalizedTextMeshPro>(m.GetComponentInChildren<TextMeshProUGUI>().gameObject), "phraseName", "Menu_Mute");
             var mt = Ui.Add<ToggleWithScriptableValue>(m.gameObject);

@@ -178,16 +178,18 @@ public class GameplayJobsTests
         Assert.Contains("Forward | 1 | Forward | 1 | Walk | Delete | 0 | 1 | Execute | Fast forward | << | Exit",
             Run(game, "click Step/Delete", "drag Forward FunctionEditor/Divider_1"));
 
-        // one function use collected: one call
-        Assert.Contains("| Walk | Delete | 0 | 1 | Walk | Delete | Execute |", Run(game, "drag Walk Program/Divider_1", "drag Walk Program/Divider_1"));
+        // one function use collected: one call, and the counter shows it taken
+        Assert.Contains("| Walk | Delete | 1 | 1 | Walk | Delete | Execute |", Run(game, "drag Walk Program/Divider_1", "drag Walk Program/Divider_1"));
         Run(game, "click Execute");
         Assert.EndsWith("Robot_2 0,1,5", Run(game, "wait 2"));
         Run(game, "click Exit", "key W");
         Assert.Contains("Forward | 1 | Forward | 1 | Walk | Delete | 0 | 1 | Execute |", Run(game, "key S"));
-        // deleting a function whose call is placed takes the call out and gives its use back
+        // a call sent back to the library, or deleting a function whose call is placed, gives its use back
+        Assert.Contains("| Walk | Delete | 0 | 1 | Execute |", Run(game, "drag Walk Program/Divider_1", "drag Program/Walk Library"));
         Run(game, "drag Walk Program/Divider_1");
-        Assert.DoesNotContain("Walk", Run(game, "click Walk/Delete"));
-        Assert.Equal(0, Object.FindObjectOfType<CodeBlockLibraryPanel>().functionsUsed);
+        string deleted = Run(game, "click Walk/Delete");
+        Assert.DoesNotContain("Walk", deleted);
+        Assert.Contains("| 0 | 1 | Execute |", deleted);
         Assert.Empty(Debug.errors);
     }
 
@@ -245,22 +247,29 @@ public class GameplayJobsTests
         Session game = In("1 - 2");
         Run(game, ToTerminal12);
         Assert.Equal("cube (0, 1, 10) button off", Pieces());
-        Run(game, "click Repeat", "drag Forward Program/Repeat", "type Iterations 2", "click Execute", "wait 2");
-        Assert.Equal("cube (0, 1, 12) button on", Pieces());
+        // the third push rolls the cube off the blue platform's far edge, as the player's cube would roll
+        Run(game, "click Repeat", "drag Forward Program/Repeat", "type Iterations 3", "click Execute", "wait 2");
+        Assert.Equal("cube (0, 0, 13) button on", Pieces());
         Run(game, "click Exit", "key W");
         Assert.EndsWith("Robot_3 0,1,9", Run(game, "key S"));
         Assert.Equal("cube (0, 1, 10) button off", Pieces());
+        Assert.Equal(GarviZo.BlockTypes.BlueRobotPlatform, GameController.GetBlockAtPosition(new Grid3(0, 0, 12)).BlockType);
         Run(game, "click Exit", "key Return", "click Level Select");
         Assert.Equal("", Pieces());
 
         game = In("2 - 1");
         Run(game, "key W", "key W", "key W", "key W");
         Assert.Equal("bomb (2, 1, 1) Bomb (0, 0, -1)", Pieces());
-        Run(game, "click Forward", "click Execute");
-        Assert.Equal("bomb (2, 1, 0) Bomb (1, 0, 0)", Pieces());
+        Run(game, "click Forward");
+        // each run puts the bomb back first
+        for (int run = 0; run < 3; run++)
+        {
+            Run(game, "click Execute", "wait 2");
+            Assert.Equal("bomb (2, 1, 0) Bomb (1, 0, 0)", Pieces());
+        }
         Run(game, "click Exit", "key W", "key S");
         Assert.Equal("bomb (2, 1, 1) Bomb (0, 0, -1)", Pieces());
-        Assert.EndsWith("Player 0,1,6", Run(game, "click Forward", "click Forward", "click Execute"));
+        Assert.EndsWith("Player 0,1,6", Run(game, "click Forward", "click Forward", "click Execute", "wait 1"));
         Assert.Equal("bomb (3, 1, 0) Bomb (1, 0, 0)", Pieces());
         // what was put back belongs to the level, and goes with it
         Assert.Contains("LevelSelect: Level Select", Run(game, "key Return", "click Level Select"));

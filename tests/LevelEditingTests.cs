@@ -83,10 +83,14 @@ public class LevelEditingTests : IDisposable
         level.RemoveSurface(new Grid3(0, 0, 0), Direction.Up);
         level.RemoveDuplicateSurfaces(SurfaceTypes.Terminal);
         Assert.Equal(SurfaceTypes.Empty, robot.GetSurfaceInDirection(Direction.Up).SurfaceType);
+        // a spawn not saved yet goes with the saved one
+        robot.AddSurface(Direction.Left, new Surface(SurfaceTypes.Spawn, Direction.Left));
+        level.RemoveDuplicateSurfaces(SurfaceTypes.Spawn);
+        Assert.Equal(SurfaceTypes.Empty, robot.GetSurfaceInDirection(Direction.Left).SurfaceType);
         level.RemoveBlock(new Grid3(2, 0, 0), false);
         Assert.True(level.IsPositionEmpty(new Grid3(2, 0, 0)));
         level.Save();
-        Assert.Equal("CubePlatform (0, 0, 0): Spawn Down/Up, CubeExit Back/Up", Saved("Edit 1"));
+        Assert.Equal("CubePlatform (0, 0, 0): CubeExit Back/Up", Saved("Edit 1"));
     }
 
     [Fact]

@@ -93,15 +93,16 @@ public class TutorialsAndSettingsTests
         Session game = Play.Start(save);
         game.Run("click Options");
         game.Run("click SoundMin");
-        Assert.Contains("SoundVolume 0.00 | - | + | Mute | Music | MusicVolume 1.00 | - | + | [x] Mute", game.Run("click MusicMute"));
+        game.Run("click MusicVolume"); // the slider's middle
+        Assert.Contains("SoundVolume 0.00 | - | + | Mute | Music | MusicVolume 0.50 | - | + | [x] Mute", game.Run("click MusicMute"));
         string Sources() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<AudioSource>().Select(s => $"{s.volume}{(s.mute ? "m" : "")}"));
-        Assert.Equal("0 0 0 0 0 0 0 0 1m", Sources());
+        Assert.Equal("0 0 0 0 0 0 0 0 0.5m", Sources());
 
         game = Play.Start(save);
-        Assert.Contains("SoundVolume 0.00 | - | + | Mute | Music | MusicVolume 1.00 | - | + | [x] Mute", game.Run("click Options"));
-        Assert.Equal("0 0 0 0 0 0 0 0 1m", Sources());
+        Assert.Contains("SoundVolume 0.00 | - | + | Mute | Music | MusicVolume 0.50 | - | + | [x] Mute", game.Run("click Options"));
+        Assert.Equal("0 0 0 0 0 0 0 0 0.5m", Sources());
         game.Run("click MusicMute");
-        Assert.Equal("0 0 0 0 0 0 0 0 1", Sources());
+        Assert.Equal("0 0 0 0 0 0 0 0 0.5", Sources());
     }
 
     [Fact]

@@ -39,6 +39,8 @@ namespace UnityEngine
             _inFrame = true;
             try
             {
+                // what a click or a host call destroyed between frames is gone before this frame's game code runs
+                RunDestroys();
                 Time.Advance(deltaTime);
                 StandInDevice.BeginFrame();
                 foreach (var c in Live())

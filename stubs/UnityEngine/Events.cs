@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityEvent, UnityAction).
+// Stand-in for the Unity engine: UnityEngine.Events (UnityEvent, UnityAction), and the editor's UnityEventTools that a scene's events are set up with.
 using System;
 using System.Collections.Generic;
 
@@ -33,7 +33,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (var d in _listeners.ToArray()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke(T0 arg0) { foreach (var d in _listeners.ToArray()) if (d is UnityAction a) a(); else ((UnityAction<T0>)d)(arg0); }
     }
 
     [Serializable]
@@ -42,5 +42,16 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (var d in _listeners.ToArray()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    /// <summary>What a scene's event is given when it calls a method that takes no argument.</summary>
+    public static class UnityEventTools
+    {
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent._listeners.Add(call);
     }
 }

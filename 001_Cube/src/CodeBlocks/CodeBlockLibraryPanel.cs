@@ -31,7 +31,9 @@ namespace CodeBlocks
         [SerializeField] internal Sprite rightSymbol;
         private Dictionary<string, FunctionCodeBlockSection> functionNamePanelMap = new Dictionary<string, FunctionCodeBlockSection>();
         public int functionUses; // When the exercise start, this will be changed in Terminal (BeginSetup)
-        public int functionsUsed;
+        // The counter beside the functions shows each change.
+        public int functionsUsed { get => _functionsUsed; set { _functionsUsed = value; functionsUsedText.text = "" + value; } }
+        private int _functionsUsed;
         [SerializeField] TextMeshProUGUI functionsUsedText;
         [SerializeField] TextMeshProUGUI functionUsesTotalText;
 

@@ -520,7 +520,8 @@ namespace Cube
                         {
                             if (_blocks[x, y, z] != null)
                             {
-                                foreach (Surface surface in _blocks[x, y, z].Surfaces)
+                                // The live map when the block has one, so surfaces added since the last Save go too.
+                                foreach (Surface surface in new List<Surface>((IEnumerable<Surface>)_blocks[x, y, z].DirectionSurfaceMap?.Values ?? _blocks[x, y, z].Surfaces))
                                 {
                                     if (surface.SurfaceType == surfaceType)
                                     {

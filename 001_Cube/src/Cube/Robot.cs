@@ -104,8 +104,9 @@ namespace Cube
 
             //Push
             CubeMovement movableCube = blockInForwardPosition.WorldObject.GetComponent<CubeMovement>();
-            // Align the cube's heading with the robot so its own forward move goes the same way.
-            movableCube._cameraTransfrom.localRotation = transform.localRotation;
+            // Stand the cube's rig as the robot stands (its floor's up, its heading), so the cube's own
+            // forward move goes the robot's way whatever the cube has rolled.
+            movableCube.SetRotation(transform.rotation);
             movableCube.enabled = true;
             movableCube._cameraFollow = movableCube._cameraContainerTransform.GetComponent<CameraFollowTransform>();
             movableCube.Move(Grid3.Forward);

@@ -57,7 +57,7 @@ namespace Cube
                 yield return null;
                 currentSeconds += Time.deltaTime;
                 progressFraction = currentSeconds / _fadeInSeconds;
-                _canvasGroup.alpha = distanceAlpha * _fadeInCurve.Evaluate(progressFraction);
+                _canvasGroup.alpha = startAlpha + distanceAlpha * _fadeInCurve.Evaluate(progressFraction);
             }
 
             // Set exactly, since the last frame's step can fall short of or pass the end of the
