@@ -60,7 +60,6 @@ namespace CodeBlocks
             functionUses = numOfFunctionUses;
             functionsUsed = 0;
             functionUsesTotalText.text = "" + functionUses;
-            functionsUsedText.text = "" + functionsUsed;
         }
 
         public void DisplayCodeBlocks(Dictionary<CodeBlock, int> codeBlockMap)
