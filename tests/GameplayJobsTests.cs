@@ -150,6 +150,8 @@ public class GameplayJobsTests
         Run(game, ToTerminal12);
         Assert.Contains("| 0 | 0 | Repeat | Forward | End | If | Tile Colour | Turn Right | End | Repeat While | Tile Colour | Forward | End | Turn Left | Forward | Execute |",
             Run(game, Program12));
+        // the program's width still holds its most indented block, though the last block added stands at the left
+        Assert.Equal(30, Object.FindObjectsOfType<CodeBlockSequencePanel>().Single(s => s.codeBlockHolder.CompareTag("BlockSequence")).scrollRect.content.sizeDelta.x);
         // green: the while never starts on red, so the robot turns back and pushes the cube on instead of reaching the exit
         Run(game, "click Program/WhileBlock/Tile Colour");
         Assert.Contains("| Repeat | 2 | 2 | Forward | End |", Run(game, "click Execute"));

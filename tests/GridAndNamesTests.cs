@@ -36,6 +36,7 @@ public class GridAndNamesTests
     [InlineData("Hub 2 - 3", 2, 3)]
     [InlineData("Hub3-9", 3, 9)]
     [InlineData("Tutorial", 0, 0)]
+    [InlineData("Hubble", 0, 0)]
     public void LevelIdsGiveTheSameHubAndLevelToTheHelperAndTheLevelButtons(string id, int hub, int level)
     {
         Assert.Equal(hub > 0, LevelNameHelper.IsValidName(id));

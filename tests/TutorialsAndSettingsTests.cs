@@ -53,6 +53,13 @@ public class TutorialsAndSettingsTests
         Assert.Contains("| Turn Right | 0 | Function #1 | Delete | Function #2 | Delete | Function #3 | Delete | 0 | 0 | Turn Right | Forward | Execute |",
             game.Run("drag Turn Right Program/Divider_1"));
         Assert.Contains("TutorialTerminal: Tutorial | This terminal drives a robot.", game.Run("click ReplayTerminalTutorial"));
+
+        // with the scene's tutorials switched off, the level starts without its tutorial and is not left paused
+        game = Play.Start();
+        Ui.Set(Cube.TutorialControl.Instance, "_disableTutorials", true);
+        string untutored = Run(game, "click Play", "click Skip", "click 1 - 1", "key W");
+        Assert.DoesNotContain("TutorialStart", untutored);
+        Assert.Contains("Player 0,1,1", untutored);
     }
 
     [Fact]

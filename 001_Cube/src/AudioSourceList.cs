@@ -9,6 +9,7 @@ public class AudioSourceList
     private int _audioSourceIndex;
     private readonly ScriptableValueFloat volume;
     private readonly ScriptableValueBool isMuted;
+    private readonly Transform _parent;
 
     private List<AudioClip> unduplicatableSoundsStartedThisFrame = new List<AudioClip>();
     /// <summary>
@@ -23,6 +24,7 @@ public class AudioSourceList
         isMuted.OnValueUpdated += UpdateMute;
 
         _audioSourceCount = audioSourceCount;
+        _parent = parent;
         _audioSources = CreateNewAudioSources(audioSourceCount, parent);
     }
 
@@ -39,9 +41,9 @@ public class AudioSourceList
             GameObject audioSourceObject = new GameObject("AudioSource " + i);
             audioSourceObject.transform.parent = parent;
             AudioSource source = audioSourceObject.AddComponent<AudioSource>();
-            // New sources take the current volume, but mute is only applied when the mute setting
-            // next changes.
+            // New sources take the current volume and mute settings.
             source.volume = volume;
+            source.mute = isMuted;
             newSourceList.Add(source);
         }
         return newSourceList;
@@ -54,6 +56,7 @@ public class AudioSourceList
 
     private void SetAudioVolume(float volume)
     {
+        RemakeDestroyedAudioSources();
         foreach (AudioSource source in _audioSources)
         {
             source.volume = volume;
@@ -67,6 +70,7 @@ public class AudioSourceList
 
     private void SetMute(bool isMuted)
     {
+        RemakeDestroyedAudioSources();
         foreach (AudioSource source in _audioSources)
         {
             source.mute = isMuted;
@@ -79,6 +83,7 @@ public class AudioSourceList
     /// </summary>
     public void PlayAudioClip(AudioClip clipToPlay, bool loop = false, Transform newParent = null, bool allowDuplicates = true, bool allowSameFrameDuplicates = true)
     {
+        RemakeDestroyedAudioSources();
         if (!allowDuplicates)
         {
             foreach (AudioSource source in _audioSources)
@@ -107,6 +112,21 @@ public class AudioSourceList
         audioSource.clip = clipToPlay;
         audioSource.loop = loop;
         audioSource.Play();
+    }
+
+    /// <summary>
+    /// A source played under a new parent goes with that parent when it is destroyed; it is made
+    /// anew under the list's own parent.
+    /// </summary>
+    private void RemakeDestroyedAudioSources()
+    {
+        for (int i = 0; i < _audioSources.Count; i++)
+        {
+            if (_audioSources[i] == null)
+            {
+                _audioSources[i] = CreateNewAudioSources(1, _parent)[0];
+            }
+        }
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-[RequireComponent(typeof(Image))]
+[RequireComponent(typeof(RawImage))]
 public class TutorialMaskCreator : MonoBehaviour
 {
     Texture2D customMask;
@@ -36,7 +36,7 @@ public class TutorialMaskCreator : MonoBehaviour
         {
             for (int x = 0; x < customMask.width; x++)
             {
-                if (excludeRect.Overlaps(maskImage.rectTransform.rect)) continue;
+                if (excludeRect.Contains(new Vector2(x, y))) continue;
                 customMask.SetPixel(x, y, defCol);
             }
         }

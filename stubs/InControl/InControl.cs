@@ -236,5 +236,8 @@ namespace InControl
 
         protected PlayerTwoAxisAction CreateTwoAxisPlayerAction(PlayerAction negativeX, PlayerAction positiveX, PlayerAction negativeY, PlayerAction positiveY)
             => new PlayerTwoAxisAction(negativeX, positiveX, negativeY, positiveY);
+
+        /// <summary>The stand-in's actions read the keys when asked and no list holds the set, so there is nothing to take out.</summary>
+        public void Destroy() { }
     }
 }

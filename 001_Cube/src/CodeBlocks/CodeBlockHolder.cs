@@ -71,7 +71,7 @@ namespace CodeBlocks
         {
             // Once the sequence is emptied, the top divider becomes the first placeholder again,
             // since every other divider has gone with its block.
-            if (codeBlockPanelList.Count == 0)
+            if (codeBlockPanelList.Count == 0 && topDivider)
             {
                 topDivider.placeholderObject.SetActive(true);
                 topDivider.loopFirstPlaceholder = true;
@@ -143,7 +143,7 @@ namespace CodeBlocks
                 float blockEnd = panel.image.rectTransform.rect.width + blockBegin + layoutPadding;
 
                 // Extend the width of the code interface panel if the block's end is behind the current container width
-                sequencePanel.scrollRect.content.sizeDelta = new Vector2(blockEnd,
+                sequencePanel.scrollRect.content.sizeDelta = new Vector2(Mathf.Max(blockEnd, sequencePanel.scrollRect.content.sizeDelta.x),
                     sequencePanel.scrollRect.content.sizeDelta.y);
                 // If the expanded end is still not smaller than the width, do the normal scroll action
                 if (blockEnd > containerLength)

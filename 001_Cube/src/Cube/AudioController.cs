@@ -39,11 +39,11 @@ namespace Cube
 
         /// <summary>
         /// Runs after the frame's Update calls, so sounds started in one frame are blocked only
-        /// within that same frame.
+        /// within that same frame. A later instance has no pools to clear.
         /// </summary>
         private void LateUpdate()
         {
-            _sfxSources.ClearUnduplicatableSoundsList();
+            _sfxSources?.ClearUnduplicatableSoundsList();
         }
 
         public static void PlaySFX(AudioClip clipToPlay, bool loop = false, bool allowSameFrameDuplicates = false)

@@ -32,6 +32,11 @@ namespace Cube
             playerActions = CubePlayerActions.CreateWithDefaultBindings();
         }
 
+        private void OnDisable()
+        {
+            playerActions.Destroy();
+        }
+
         void Awake()
         {
             _rotatable = GetComponent<IRotatable>();

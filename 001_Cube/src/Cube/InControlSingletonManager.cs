@@ -7,7 +7,7 @@ namespace Cube
 {
     /// <summary>
     /// Keeps one instance that shows or hides the touch controls; a second instance logs an error
-    /// but still hides controls and refills its list.
+    /// and does nothing more.
     /// </summary>
     public class InControlSingletonManager : MonoBehaviour
     {
@@ -30,6 +30,7 @@ namespace Cube
             else
             {
                 Debug.LogError("There are two instances of the InControlSingletonManager in the scene.");
+                return;
             }
             // Controls start hidden and are shown explicitly once gameplay begins.
             HideControls();

@@ -100,6 +100,10 @@ namespace Cube
             playerActions = CubePlayerActions.CreateWithDefaultBindings();
         }
 
+        private void OnDisable() {
+            playerActions.Destroy();
+        }
+
         public void Init(CubeMovement moveable)
         {
             _moveable = moveable;

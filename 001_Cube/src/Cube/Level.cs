@@ -73,7 +73,9 @@ namespace Cube
             string trimmedId = levelId.Replace(" ", string.Empty);
             int index = trimmedId.IndexOf('-');
 
-            // If there is no dash, index is -1 and Substring(-2) throws.
+            if (index <= 0)
+                return 0; //0 is ignored
+
             return Convert.ToInt32(trimmedId.Substring(index - 1, 1));
         }
 

@@ -143,6 +143,11 @@ namespace Cube
 
             // This throws if no handler is subscribed.
             LevelUnloaded(level);
+
+            if (LevelUnloadedParameterless != null)
+            {
+                LevelUnloadedParameterless();
+            }
         }
 
 

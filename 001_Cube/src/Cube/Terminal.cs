@@ -263,8 +263,7 @@ namespace Cube
                 originalPosition = new Grid3(obj.transform.position);
                 startingClonePosition = new Grid3(startingClone.transform.position);
 
-                // Objects that never moved are left alone; their unused clones are dropped when
-                // the map is cleared.
+                // Objects that never moved are left alone and their unused clones destroyed.
                 if (originalPosition != startingClonePosition)
                 {
                     //Clear Position
@@ -281,6 +280,10 @@ namespace Cube
                     level._blocks[indexAtStartingClonePosition.x, indexAtStartingClonePosition.y, indexAtStartingClonePosition.z] = newStartingPositionBlock;
                     newStartingPositionBlock.WorldObject = startingClone;
                     newStartingPositionBlock.WorldObject.SetActive(true);
+                }
+                else
+                {
+                    Destroy(startingClone);
                 }
             }
 

@@ -148,9 +148,12 @@ namespace Cube
         }
 
         IEnumerator OpenTutorialCoroutine(Tutorial tutorial, float delaySeconds) {
-            // A null or disabled tutorial stops here, so a start tutorial that was paused for is
-            // never unpaused by this path.
-            if (tutorial == null || _disableTutorials) yield break;
+            // A null or disabled tutorial stops here; a start tutorial that was paused for is
+            // unpaused, as when the level has none.
+            if (tutorial == null || _disableTutorials) {
+                if (tutorial && tutorial.Trigger == Trigger.LevelStart) GameController.UnPause();
+                yield break;
+            }
                 yield return new WaitForSeconds(delaySeconds);
             StartCoroutine(UI_MainMenuController.HideGamePlayButtons());
             StartCoroutine(UI_MainMenuController.HideHUD());

@@ -27,7 +27,7 @@ namespace Cube
         {
         }
 
-        public virtual void OpenMenu()
+        public override void OpenMenu()
         {
             // The handle is kept so CloseMenu can stop the move part-way.
             _runningCameraCoroutine = StartCoroutine(CameraMovementCoroutine(_cameraTransitionSeconds, _cameraTransitionCurve));
@@ -36,7 +36,7 @@ namespace Cube
         /// <summary>
         /// Stops the move where it is; the camera is not returned to its start pose.
         /// </summary>
-        public virtual void CloseMenu()
+        public override void CloseMenu()
         {
             if (_runningCameraCoroutine != null)
             {

@@ -115,10 +115,10 @@ namespace Cube
             foreach (var phrase in LocalizationManager.Instance._localisation.Phrases)
             {
                 var splitted = phrase.Name.Split('_');
-                // Only names with exactly three underscore parts are checked, and the middle part
-                // must be a number or Convert throws. For example, "a_2_b" matches hub 2. The
-                // first match is used. With no match, the label keeps its current phrase.
-                if (splitted.Length == 3 && System.Convert.ToInt32(splitted[1]) == hubNum)
+                // Only names with exactly three underscore parts and a number in the middle are
+                // checked. For example, "a_2_b" matches hub 2. The first match is used. With no
+                // match, the label keeps its current phrase.
+                if (splitted.Length == 3 && int.TryParse(splitted[1], out int phraseHubNum) && phraseHubNum == hubNum)
                 {
                     leanLocalizedTextMeshPro.PhraseName = phrase.Name;
                     leanLocalizedTextMeshPro.UpdateLocalization();
