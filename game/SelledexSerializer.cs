@@ -22,26 +22,17 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   {
     // Only the exact type is accepted. A subclass throws here instead of being written without its
     // extra members.
-    if ((object) obj.GetType() != (object) typeof (LevelNamesModel))
+    if (obj.GetType() != typeof (LevelNamesModel))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (LevelNamesModel), obj.GetType());
     // Null and empty lists both write nothing, so a reader cannot tell them apart. Each name gets
     // its own field-1 header, so three names produce three tag and string pairs.
     List<string> levelNameStrings = obj.LevelNameStrings;
     if (levelNameStrings != null)
     {
-      List<string>.Enumerator enumerator = levelNameStrings.GetEnumerator();
-      try
+      foreach (string levelName in levelNameStrings)
       {
-        while (enumerator.MoveNext())
-        {
-          string current = enumerator.Current;
-          ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
-          ProtoWriter.WriteString(current, dest);
-        }
-      }
-      finally
-      {
-        enumerator.Dispose();
+        ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
+        ProtoWriter.WriteString(levelName, dest);
       }
     }
     // The ids are written unpacked, with a field-2 header before each varint. For example, [4, 7]
@@ -49,19 +40,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     List<int> levelIds = obj.LevelIDs;
     if (levelIds != null)
     {
-      List<int>.Enumerator enumerator = levelIds.GetEnumerator();
-      try
+      foreach (int levelId in levelIds)
       {
-        while (enumerator.MoveNext())
-        {
-          int current = enumerator.Current;
-          ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
-          ProtoWriter.WriteInt32(current, dest);
-        }
-      }
-      finally
-      {
-        enumerator.Dispose();
+        ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
+        ProtoWriter.WriteInt32(levelId, dest);
       }
     }
   }
@@ -84,11 +66,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelNamesModel instance = new LevelNamesModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          LevelNamesModel namesModel = obj;
-          List<string> names = namesModel.LevelNameStrings;
+          List<string> names = obj.LevelNameStrings;
           List<string> originalNames = names;
           // Names are appended to the existing list, so reading into a populated model adds to its
           // names rather than replacing them.
@@ -104,10 +85,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           while (source.TryReadFieldHeader(nameField));
           // The property is set only when a new list had to be created. An existing list was
           // already filled in place.
-          List<string> newNames = (object) originalNames == (object) names ? (List<string>) null : names;
+          List<string> newNames = originalNames == names ? null : names;
           if (newNames != null)
           {
-            namesModel.LevelNameStrings = newNames;
+            obj.LevelNameStrings = newNames;
             continue;
           }
           continue;
@@ -115,11 +96,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelNamesModel instance = new LevelNamesModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          LevelNamesModel idsModel = obj;
-          List<int> ids = idsModel.LevelIDs;
+          List<int> ids = obj.LevelIDs;
           List<int> originalIds = ids;
           if (ids == null)
             ids = new List<int>();
@@ -143,10 +123,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
               ids.Add(source.ReadInt32());
             ProtoReader.EndSubItem(token, source);
           }
-          List<int> newIds = (object) originalIds == (object) ids ? (List<int>) null : ids;
+          List<int> newIds = originalIds == ids ? null : ids;
           if (newIds != null)
           {
-            idsModel.LevelIDs = newIds;
+            obj.LevelIDs = newIds;
             continue;
           }
           continue;
@@ -154,7 +134,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelNamesModel instance = new LevelNamesModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           // Unknown field numbers are skipped, so data carrying newer fields still loads.
@@ -166,7 +146,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (obj == null)
     {
       LevelNamesModel instance = new LevelNamesModel();
-      ProtoReader.NoteObject((object) instance, source);
+      ProtoReader.NoteObject(instance, source);
       obj = instance;
     }
     return obj;
@@ -178,7 +158,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static void Write(LevelModel obj, ProtoWriter dest)
   {
-    if ((object) obj.GetType() != (object) typeof (LevelModel))
+    if (obj.GetType() != typeof (LevelModel))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (LevelModel), obj.GetType());
     string levelName = obj.LevelName;
     if (levelName != null)
@@ -192,7 +172,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (startPosition != null)
     {
       ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-      SubItemToken startToken = ProtoWriter.StartSubItem((object) startPosition, dest);
+      SubItemToken startToken = ProtoWriter.StartSubItem(startPosition, dest);
       SelledexSerializer.Write(startPosition, dest);
       ProtoWriter.EndSubItem(startToken, dest);
     }
@@ -200,7 +180,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (endPosition != null)
     {
       ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
-      SubItemToken endToken = ProtoWriter.StartSubItem((object) endPosition, dest);
+      SubItemToken endToken = ProtoWriter.StartSubItem(endPosition, dest);
       SelledexSerializer.Write(endPosition, dest);
       ProtoWriter.EndSubItem(endToken, dest);
     }
@@ -208,21 +188,12 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     List<BlockModel> blocks = obj.Blocks;
     if (blocks != null)
     {
-      List<BlockModel>.Enumerator enumerator = blocks.GetEnumerator();
-      try
+      foreach (BlockModel block in blocks)
       {
-        while (enumerator.MoveNext())
-        {
-          BlockModel current = enumerator.Current;
-          ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
-          SubItemToken blockToken = ProtoWriter.StartSubItem((object) current, dest);
-          SelledexSerializer.Write(current, dest);
-          ProtoWriter.EndSubItem(blockToken, dest);
-        }
-      }
-      finally
-      {
-        enumerator.Dispose();
+        ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
+        SubItemToken blockToken = ProtoWriter.StartSubItem(block, dest);
+        SelledexSerializer.Write(block, dest);
+        ProtoWriter.EndSubItem(blockToken, dest);
       }
     }
   }
@@ -242,15 +213,14 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelModel instance = new LevelModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          LevelModel nameTarget = obj;
           // Null from ReadString leaves any existing LevelName untouched.
           string levelName = source.ReadString();
           if (levelName != null)
           {
-            nameTarget.LevelName = levelName;
+            obj.LevelName = levelName;
             continue;
           }
           continue;
@@ -258,10 +228,9 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelModel instance = new LevelModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          LevelModel startTarget = obj;
           // The existing position is passed in so the sub-message merges into it. Coordinates
           // absent from the stream, such as zero values, keep their previous values.
           Grid3Model startPosition = obj.WorldStartPosition;
@@ -270,7 +239,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           ProtoReader.EndSubItem(startToken, source);
           if (newStart != null)
           {
-            startTarget.WorldStartPosition = newStart;
+            obj.WorldStartPosition = newStart;
             continue;
           }
           continue;
@@ -278,17 +247,16 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelModel instance = new LevelModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          LevelModel endTarget = obj;
           Grid3Model endPosition = obj.WorldEndPosition;
           SubItemToken endToken = ProtoReader.StartSubItem(source);
           Grid3Model newEnd = SelledexSerializer.Read(endPosition, source);
           ProtoReader.EndSubItem(endToken, source);
           if (newEnd != null)
           {
-            endTarget.WorldEndPosition = newEnd;
+            obj.WorldEndPosition = newEnd;
             continue;
           }
           continue;
@@ -296,30 +264,28 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelModel instance = new LevelModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          LevelModel blocksModel = obj;
-          List<BlockModel> blocks = blocksModel.Blocks;
+          List<BlockModel> blocks = obj.Blocks;
           List<BlockModel> originalBlocks = blocks;
           if (blocks == null)
             blocks = new List<BlockModel>();
           int blockField = source.FieldNumber;
           do
           {
-            List<BlockModel> target = blocks;
             SubItemToken blockToken = ProtoReader.StartSubItem(source);
             // Each block is read into a new BlockModel and appended. Existing blocks are never
             // merged, unlike the positions.
             BlockModel block = SelledexSerializer.Read((BlockModel) null, source);
             ProtoReader.EndSubItem(blockToken, source);
-            target.Add(block);
+            blocks.Add(block);
           }
           while (source.TryReadFieldHeader(blockField));
-          List<BlockModel> newBlocks = (object) originalBlocks == (object) blocks ? (List<BlockModel>) null : blocks;
+          List<BlockModel> newBlocks = originalBlocks == blocks ? null : blocks;
           if (newBlocks != null)
           {
-            blocksModel.Blocks = newBlocks;
+            obj.Blocks = newBlocks;
             continue;
           }
           continue;
@@ -327,7 +293,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             LevelModel instance = new LevelModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           source.SkipField();
@@ -337,7 +303,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (obj == null)
     {
       LevelModel instance = new LevelModel();
-      ProtoReader.NoteObject((object) instance, source);
+      ProtoReader.NoteObject(instance, source);
       obj = instance;
     }
     return obj;
@@ -349,7 +315,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static void Write(BlockModel obj, ProtoWriter dest)
   {
-    if ((object) obj.GetType() != (object) typeof (BlockModel))
+    if (obj.GetType() != typeof (BlockModel))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (BlockModel), obj.GetType());
     BlockTypes blockType = obj.BlockType;
     // Empty is the default and is omitted. A reader that sees no field 1 keeps whatever BlockType
@@ -406,7 +372,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
         default:
           // A BlockTypes value with no case here throws instead of writing a number no reader
           // would accept.
-          ProtoWriter.ThrowEnumException(dest, (object) blockType);
+          ProtoWriter.ThrowEnumException(dest, blockType);
           break;
       }
     }
@@ -414,29 +380,20 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (position != null)
     {
       ProtoWriter.WriteFieldHeader(2, WireType.String, dest);
-      SubItemToken positionToken = ProtoWriter.StartSubItem((object) position, dest);
+      SubItemToken positionToken = ProtoWriter.StartSubItem(position, dest);
       SelledexSerializer.Write(position, dest);
       ProtoWriter.EndSubItem(positionToken, dest);
     }
     List<SurfaceModel> surfaces = obj.Surfaces;
     if (surfaces != null)
     {
-      List<SurfaceModel>.Enumerator enumerator = surfaces.GetEnumerator();
-      try
+      foreach (SurfaceModel surface in surfaces)
       {
-        while (enumerator.MoveNext())
-        {
-          SurfaceModel current = enumerator.Current;
-          // Surfaces are written as field 5, one sub-message per surface, in list order.
-          ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
-          SubItemToken surfaceToken = ProtoWriter.StartSubItem((object) current, dest);
-          SelledexSerializer.Write(current, dest);
-          ProtoWriter.EndSubItem(surfaceToken, dest);
-        }
-      }
-      finally
-      {
-        enumerator.Dispose();
+        // Surfaces are written as field 5, one sub-message per surface, in list order.
+        ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
+        SubItemToken surfaceToken = ProtoWriter.StartSubItem(surface, dest);
+        SelledexSerializer.Write(surface, dest);
+        ProtoWriter.EndSubItem(surfaceToken, dest);
       }
     }
   }
@@ -457,10 +414,9 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             BlockModel instance = new BlockModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          BlockModel typeTarget = obj;
           // This mapping must mirror the one in Write. For example, wire 5 becomes DONOTUSE1 and
           // wire 13 becomes BlueRobotPlatform.
           int value = source.ReadInt32();
@@ -513,16 +469,15 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
               source.ThrowEnumException(typeof (BlockTypes), value);
               break;
           }
-          typeTarget.BlockType = blockType;
+          obj.BlockType = blockType;
           continue;
         case 2:
           if (obj == null)
           {
             BlockModel instance = new BlockModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          BlockModel positionTarget = obj;
           Grid3Model position = obj.Position;
           SubItemToken positionToken = ProtoReader.StartSubItem(source);
           // This merges into the existing Position in the same way as the level start and end
@@ -531,7 +486,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           ProtoReader.EndSubItem(positionToken, source);
           if (newPosition != null)
           {
-            positionTarget.Position = newPosition;
+            obj.Position = newPosition;
             continue;
           }
           continue;
@@ -539,29 +494,27 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             BlockModel instance = new BlockModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          BlockModel surfacesModel = obj;
-          List<SurfaceModel> surfaces = surfacesModel.Surfaces;
+          List<SurfaceModel> surfaces = obj.Surfaces;
           List<SurfaceModel> originalSurfaces = surfaces;
           if (surfaces == null)
             surfaces = new List<SurfaceModel>();
           int surfaceField = source.FieldNumber;
           do
           {
-            List<SurfaceModel> target = surfaces;
             SubItemToken surfaceToken = ProtoReader.StartSubItem(source);
             // A new SurfaceModel is read for every element and appended to the list.
             SurfaceModel surface = SelledexSerializer.Read((SurfaceModel) null, source);
             ProtoReader.EndSubItem(surfaceToken, source);
-            target.Add(surface);
+            surfaces.Add(surface);
           }
           while (source.TryReadFieldHeader(surfaceField));
-          List<SurfaceModel> newSurfaces = (object) originalSurfaces == (object) surfaces ? (List<SurfaceModel>) null : surfaces;
+          List<SurfaceModel> newSurfaces = originalSurfaces == surfaces ? null : surfaces;
           if (newSurfaces != null)
           {
-            surfacesModel.Surfaces = newSurfaces;
+            obj.Surfaces = newSurfaces;
             continue;
           }
           continue;
@@ -569,7 +522,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             BlockModel instance = new BlockModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           source.SkipField();
@@ -579,7 +532,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (obj == null)
     {
       BlockModel instance = new BlockModel();
-      ProtoReader.NoteObject((object) instance, source);
+      ProtoReader.NoteObject(instance, source);
       obj = instance;
     }
     return obj;
@@ -591,7 +544,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static void Write(SurfaceModel obj, ProtoWriter dest)
   {
-    if ((object) obj.GetType() != (object) typeof (SurfaceModel))
+    if (obj.GetType() != typeof (SurfaceModel))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (SurfaceModel), obj.GetType());
     SurfaceTypes surfaceType = obj.SurfaceType;
     // Empty maps to wire 0 and is omitted. A surface with only defaults becomes an empty
@@ -647,7 +600,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           ProtoWriter.WriteInt32(14, dest);
           break;
         default:
-          ProtoWriter.ThrowEnumException(dest, (object) surfaceType);
+          ProtoWriter.ThrowEnumException(dest, surfaceType);
           break;
       }
     }
@@ -677,7 +630,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           ProtoWriter.WriteInt32(5, dest);
           break;
         default:
-          ProtoWriter.ThrowEnumException(dest, (object) direction);
+          ProtoWriter.ThrowEnumException(dest, direction);
           break;
       }
     }
@@ -708,7 +661,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
         ProtoWriter.WriteInt32(5, dest);
         break;
       default:
-        ProtoWriter.ThrowEnumException(dest, (object) rotation);
+        ProtoWriter.ThrowEnumException(dest, rotation);
         break;
     }
   }
@@ -730,10 +683,9 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             SurfaceModel instance = new SurfaceModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          SurfaceModel typeTarget = obj;
           int typeValue = source.ReadInt32();
           switch (typeValue)
           {
@@ -788,16 +740,15 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           }
           // When field 1 is absent, the instance keeps its current SurfaceType rather than being
           // reset to Empty.
-          typeTarget.SurfaceType = surfaceTypes;
+          obj.SurfaceType = surfaceTypes;
           continue;
         case 2:
           if (obj == null)
           {
             SurfaceModel instance = new SurfaceModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          SurfaceModel directionTarget = obj;
           // The direction and rotation mappings must match the Direction write tables: 0 is Up
           // through to 5 is Back.
           int directionValue = source.ReadInt32();
@@ -825,16 +776,15 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
               source.ThrowEnumException(typeof (Direction), directionValue);
               break;
           }
-          directionTarget.Direction = direction;
+          obj.Direction = direction;
           continue;
         case 3:
           if (obj == null)
           {
             SurfaceModel instance = new SurfaceModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
-          SurfaceModel rotationTarget = obj;
           int rotationValue = source.ReadInt32();
           switch (rotationValue)
           {
@@ -860,13 +810,13 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
               source.ThrowEnumException(typeof (Direction), rotationValue);
               break;
           }
-          rotationTarget.Rotation = direction;
+          obj.Rotation = direction;
           continue;
         default:
           if (obj == null)
           {
             SurfaceModel instance = new SurfaceModel();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           source.SkipField();
@@ -876,7 +826,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (obj == null)
     {
       SurfaceModel instance = new SurfaceModel();
-      ProtoReader.NoteObject((object) instance, source);
+      ProtoReader.NoteObject(instance, source);
       obj = instance;
     }
     return obj;
@@ -934,7 +884,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
         ProtoWriter.WriteInt32(13, dest);
         break;
       default:
-        ProtoWriter.ThrowEnumException(dest, (object) obj);
+        ProtoWriter.ThrowEnumException(dest, obj);
         break;
     }
   }
@@ -945,9 +895,8 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static BlockTypes Read(BlockTypes obj, ProtoReader source)
   {
-    BlockTypes blockTypes = BlockTypes.Empty;
-    int num = source.ReadInt32();
-    switch (num)
+    int wireValue = source.ReadInt32();
+    switch (wireValue)
     {
       case 0:
         return BlockTypes.Empty;
@@ -978,10 +927,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
       case 13:
         return BlockTypes.BlueRobotPlatform;
       default:
-        source.ThrowEnumException(typeof (BlockTypes), num);
+        source.ThrowEnumException(typeof (BlockTypes), wireValue);
         break;
     }
-    return blockTypes;
+    return BlockTypes.Empty;
   }
 
   private static void Write(SurfaceTypes obj, ProtoWriter dest)
@@ -1035,7 +984,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
         ProtoWriter.WriteInt32(14, dest);
         break;
       default:
-        ProtoWriter.ThrowEnumException(dest, (object) obj);
+        ProtoWriter.ThrowEnumException(dest, obj);
         break;
     }
   }
@@ -1045,9 +994,8 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static SurfaceTypes Read(SurfaceTypes obj, ProtoReader source)
   {
-    SurfaceTypes surfaceTypes = SurfaceTypes.Empty;
-    int num = source.ReadInt32();
-    switch (num)
+    int wireValue = source.ReadInt32();
+    switch (wireValue)
     {
       case 0:
         return SurfaceTypes.Empty;
@@ -1080,10 +1028,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
       case 14:
         return SurfaceTypes.CollectableFunction;
       default:
-        source.ThrowEnumException(typeof (SurfaceTypes), num);
+        source.ThrowEnumException(typeof (SurfaceTypes), wireValue);
         break;
     }
-    return surfaceTypes;
+    return SurfaceTypes.Empty;
   }
 
   private static void Write(Direction obj, ProtoWriter dest)
@@ -1110,7 +1058,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
         ProtoWriter.WriteInt32(5, dest);
         break;
       default:
-        ProtoWriter.ThrowEnumException(dest, (object) obj);
+        ProtoWriter.ThrowEnumException(dest, obj);
         break;
     }
   }
@@ -1120,9 +1068,8 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static Direction Read(Direction obj, ProtoReader source)
   {
-    Direction direction = Direction.Up;
-    int num = source.ReadInt32();
-    switch (num)
+    int wireValue = source.ReadInt32();
+    switch (wireValue)
     {
       case 0:
         return Direction.Up;
@@ -1137,10 +1084,10 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
       case 5:
         return Direction.Back;
       default:
-        source.ThrowEnumException(typeof (Direction), num);
+        source.ThrowEnumException(typeof (Direction), wireValue);
         break;
     }
-    return direction;
+    return Direction.Up;
   }
 
   /// <summary>
@@ -1149,7 +1096,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   /// </summary>
   private static void Write(Grid3Model obj, ProtoWriter dest)
   {
-    if ((object) obj.GetType() != (object) typeof (Grid3Model))
+    if (obj.GetType() != typeof (Grid3Model))
       ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof (Grid3Model), obj.GetType());
     int x = obj.X;
     if (x != 0)
@@ -1188,7 +1135,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             Grid3Model instance = new Grid3Model();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           // If a field repeats, the last value read wins.
@@ -1198,7 +1145,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             Grid3Model instance = new Grid3Model();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           obj.Y = source.ReadInt32();
@@ -1207,7 +1154,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             Grid3Model instance = new Grid3Model();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           obj.Z = source.ReadInt32();
@@ -1216,7 +1163,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
           if (obj == null)
           {
             Grid3Model instance = new Grid3Model();
-            ProtoReader.NoteObject((object) instance, source);
+            ProtoReader.NoteObject(instance, source);
             obj = instance;
           }
           source.SkipField();
@@ -1226,7 +1173,7 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     if (obj == null)
     {
       Grid3Model instance = new Grid3Model();
-      ProtoReader.NoteObject((object) instance, source);
+      ProtoReader.NoteObject(instance, source);
       obj = instance;
     }
     return obj;
@@ -1274,13 +1221,13 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
     switch (key)
     {
       case 0:
-        return (object) SelledexSerializer.Read((LevelNamesModel) value, source);
+        return SelledexSerializer.Read((LevelNamesModel) value, source);
       case 1:
-        return (object) SelledexSerializer.Read((LevelModel) value, source);
+        return SelledexSerializer.Read((LevelModel) value, source);
       case 2:
-        return (object) SelledexSerializer.Read((BlockModel) value, source);
+        return SelledexSerializer.Read((BlockModel) value, source);
       case 3:
-        return (object) SelledexSerializer.Read((SurfaceModel) value, source);
+        return SelledexSerializer.Read((SurfaceModel) value, source);
       case 4:
         return SelledexSerializer.ReadBlockTypes(value, source);
       case 5:
@@ -1288,9 +1235,9 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
       case 6:
         return SelledexSerializer.ReadDirection(value, source);
       case 7:
-        return (object) SelledexSerializer.Read((Grid3Model) value, source);
+        return SelledexSerializer.Read((Grid3Model) value, source);
       default:
-        return (object) null;
+        return null;
     }
   }
 
@@ -1301,22 +1248,22 @@ public sealed class SelledexSerializer : ProtoBuf.Meta.TypeModel
   internal static object ReadBlockTypes(object value, ProtoReader source)
   {
     if (value != null)
-      return (object) SelledexSerializer.Read((BlockTypes) value, source);
-    return (object) SelledexSerializer.Read(BlockTypes.Empty, source);
+      return SelledexSerializer.Read((BlockTypes) value, source);
+    return SelledexSerializer.Read(BlockTypes.Empty, source);
   }
 
   internal static object ReadSurfaceTypes(object value, ProtoReader source)
   {
     if (value != null)
-      return (object) SelledexSerializer.Read((SurfaceTypes) value, source);
-    return (object) SelledexSerializer.Read(SurfaceTypes.Empty, source);
+      return SelledexSerializer.Read((SurfaceTypes) value, source);
+    return SelledexSerializer.Read(SurfaceTypes.Empty, source);
   }
 
   internal static object ReadDirection(object value, ProtoReader source)
   {
     if (value != null)
-      return (object) SelledexSerializer.Read((Direction) value, source);
-    return (object) SelledexSerializer.Read(Direction.Up, source);
+      return SelledexSerializer.Read((Direction) value, source);
+    return SelledexSerializer.Read(Direction.Up, source);
   }
 
   /// <summary>
