@@ -49,7 +49,7 @@ public class AudioSourceList
         return newSourceList;
     }
 
-    private void UpdateVolume<ScriptableValueFloat>(ScriptableValueFloat value)
+    private void UpdateVolume<T>(T value)
     {
         SetAudioVolume(volume);
     }
@@ -63,7 +63,7 @@ public class AudioSourceList
         }
     }
 
-    private void UpdateMute<ScriptableValueBool>(ScriptableValueBool value)
+    private void UpdateMute<T>(T value)
     {
         SetMute(isMuted);
     }

@@ -90,11 +90,11 @@ public class BombMovement: MonoBehaviour, IMoveable
 	// -------------------------
 	public Cube.Surface GetSurfaceUnderCurrentPosition()
 	{
-		Grid3 cubePosition = CurrentPosition;
-		Grid3 downDirection = new Grid3(new Vector3(cubePosition.x, cubePosition.y, cubePosition.z) + (-1f * transform.up));
+		Grid3 bombPosition = CurrentPosition;
+		Grid3 positionBelow = new Grid3(new Vector3(bombPosition.x, bombPosition.y, bombPosition.z) + (-1f * transform.up));
 
 		// Throws if no block lies below the bomb.
-		Cube.Block currentBlock = Cube.GameController.GetBlockAtPosition(downDirection);
+		Cube.Block currentBlock = Cube.GameController.GetBlockAtPosition(positionBelow);
 		Direction currentDirection = new Grid3(transform.up).ToDirection();
 		return currentBlock.GetSurfaceInDirection(currentDirection);
 	}

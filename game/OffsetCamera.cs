@@ -29,8 +29,8 @@ public class OffsetCamera
         // Standard OpenGL-style off-centre frustum; w = -z comes from m[3,2] = -1.
         var x = 2.0 * near / (right - left);
         var y = 2.0 * near / (top - bottom);
-        float a = (float)((right + left) / (right - left));
-        float b = (float)((top + bottom) / (top - bottom));
+        float a = (right + left) / (right - left);
+        float b = (top + bottom) / (top - bottom);
         float c = -(far + near) / (far - near);
         double d= -(2.0 * far * near) / (far - near);
         double e = -1.0;

@@ -7,23 +7,23 @@ using UnityEngine;
 public class RobotPlatform: BlockObject
 {
 	
-	private AnimationHelper animation;
+	private AnimationHelper animationHelper;
 
 	private void Awake()
 	{
-		animation = GetComponent<AnimationHelper>();
+		animationHelper = GetComponent<AnimationHelper>();
 	}
 
 	public override void Spawn()
 	{
 		base.Spawn();
-		animation.PlayAnimationByName("Spawn");
+		animationHelper.PlayAnimationByName("Spawn");
 	}
 
 	public override void UnSpawn()
 	{
 		base.UnSpawn();
-		animation.PlayAnimationByName("UnSpawn");
+		animationHelper.PlayAnimationByName("UnSpawn");
 	}
 
 }

@@ -25,8 +25,8 @@ public class SliderWithScriptableValue : MonoBehaviour
         value.Value = slider.normalizedValue;
     }
 
-    private void UpdateSlider(ScriptableValue<float> sciptableValue)
+    private void UpdateSlider(ScriptableValue<float> scriptableValue)
     {
-        slider.normalizedValue = sciptableValue.Value;
+        slider.normalizedValue = scriptableValue.Value;
     }
 }

@@ -13,12 +13,12 @@ public class UI_CanvasScalarMatchFlipper : MonoBehaviour
     {
         // Wider than 16:9 matches height (1), otherwise width (0); 2340x1080 is 2.17, so height.
         // Checked only in Awake.
-        canvasScalar.matchWidthOrHeight = IsScreenRatioTabletRatio() ? 1 : 0;
+        canvasScalar.matchWidthOrHeight = IsScreenWiderThanBaseRatio() ? 1 : 0;
     }
 
-    private bool IsScreenRatioTabletRatio()
+    private bool IsScreenWiderThanBaseRatio()
     {
-        float screenRatio = (float) Screen.width / (float) Screen.height;
+        float screenRatio = (float) Screen.width / Screen.height;
         if (screenRatio > _baseRatio)
         {
             return true;

@@ -21,10 +21,10 @@ public class UI_InControlCanvasButtonActionHandler : MonoBehaviour
 
     public void OnPointerDown()
     {
-        EnvokeButtonTargetAction();
+        InvokeButtonTargetAction();
     }
 
-    private void EnvokeButtonTargetAction()
+    private void InvokeButtonTargetAction()
     {
         if (TouchManager.Device == null || buttonTarget == TouchControl.ButtonTarget.None)
         {
@@ -69,7 +69,7 @@ public class UI_InControlCanvasButtonActionHandler : MonoBehaviour
     /// </summary>
     protected IEnumerator ToggleNextFrame()
     {
-        EnvokeButtonTargetAction();
+        InvokeButtonTargetAction();
         yield return null;
         TurnOffButtonTargetAction();
     }

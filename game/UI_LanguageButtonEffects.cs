@@ -24,7 +24,7 @@ public class UI_LanguageButtonEffects : MonoBehaviour
         SetButtonShown(currentLanguage);
     }
 
-    public void SetButtonShown<ScriptableValueString>(ScriptableValueString value)
+    public void SetButtonShown<T>(T value)
     {
         // The current language's button is disabled so only the other can be pressed; any other
         // value leaves both buttons unchanged.

@@ -70,25 +70,25 @@ namespace CodeBlocks
             {
                 // Create a new code block type panel based on the number 
                 CodeBlock codeBlock = blockNumPair.Key;
-                int num = blockNumPair.Value;
-                CreateCodeBlockTypeSlot(codeBlock, num);
+                int blockCount = blockNumPair.Value;
+                CreateCodeBlockTypeSlot(codeBlock, blockCount);
             }
             codeBlockMap.Clear();
             Canvas.ForceUpdateCanvases();
         }
 
-        void CreateCodeBlockTypeSlot(CodeBlock codeBlock, int num)
+        void CreateCodeBlockTypeSlot(CodeBlock codeBlock, int blockCount)
         {
             GameObject blockTypeHolder = Instantiate(blockTypePanelPrefab, blockTypesArea);
             CodeBlockTypePanel typePanelScript = blockTypeHolder.GetComponent<CodeBlockTypePanel>();
             typePanelScript.library = this;
             typePanelScript.blockType = codeBlock;
             blockTypePanelList.Add(typePanelScript);
-            CreateCodeBlocksForSlot(typePanelScript, num);
+            CreateCodeBlocksForSlot(typePanelScript, blockCount);
             typePanelScript.SetNumOfBlocksText();
         }
 
-        private void CreateCodeBlocksForSlot(CodeBlockTypePanel typePanelScript, int num)
+        private void CreateCodeBlocksForSlot(CodeBlockTypePanel typePanelScript, int blockCount)
         {
             GameObject prefab;
             if (typePanelScript.blockType.type == CodeBlock.CodeBlockType.Loop)
@@ -112,17 +112,15 @@ namespace CodeBlocks
             {
                 prefab = codeBlockPanelPrefab;
             }
-            GameObject blockHolder;
             CodeBlockPanel panelScript = prefab.GetComponent<CodeBlockPanel>();
             // A negative spacing equal to one block width stacks the panels on top of each other,
             // so the slot looks like one block.
             typePanelScript.layoutGroup.spacing = -panelScript.transform.GetComponent<RectTransform>().rect.width;
-            // num + 1 panels are made because the first one is a placeholder that stays behind
+            // blockCount + 1 panels are made because the first one is a placeholder that stays behind
             // when the others are dragged out.
-            for (int i = 0; i < num + 1; i++)
+            for (int i = 0; i < blockCount + 1; i++)
             {
-                blockHolder = Instantiate(prefab, typePanelScript.transform);
-                CodeBlockPanel panel = blockHolder.GetComponent<CodeBlockPanel>();
+                CodeBlockPanel panel = Instantiate(prefab, typePanelScript.transform).GetComponent<CodeBlockPanel>();
                 panel.InLibrary = true;
                 panel.codeBlockType = typePanelScript.blockType.type;
                 panel.codeBlock = typePanelScript.blockType;

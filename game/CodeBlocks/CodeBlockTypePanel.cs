@@ -53,18 +53,18 @@ namespace CodeBlocks
         internal int GetNumOfCodeBlocks()
         {
             CodeBlockPanel[] codeBlockPanelArray = GetComponentsInChildren<CodeBlockPanel>();
-            int num = 0;
+            int count = 0;
             foreach (CodeBlockPanel codeBlockPanel in codeBlockPanelArray)
             {
                 if (!codeBlockPanel.isPlaceholder)
                 {
                     if (codeBlockPanel.codeBlockType != CodeBlock.CodeBlockType.Condition)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>

@@ -27,13 +27,13 @@ namespace CodeBlocks
         {
             // A block that is not in the table gives -1 and throws instead of wrapping to a
             // colour.
-            int i = Array.IndexOf(conditionCodeBlocks, codeBlockPanel.codeBlock);
-            if ( i < 0)
+            int currentColourIndex = Array.IndexOf(conditionCodeBlocks, codeBlockPanel.codeBlock);
+            if ( currentColourIndex < 0)
             {
                 throw new System.NullReferenceException();
             }  
             // Wraps after the last entry, e.g. index 2 of 3 returns to 0.
-            int newColourIndex = i + 1;
+            int newColourIndex = currentColourIndex + 1;
             if (newColourIndex == conditionCodeBlocks.Length)
             {
                 newColourIndex = 0;
@@ -52,9 +52,9 @@ namespace CodeBlocks
 
         internal void Init()
         {
-            foreach(Image image in rgbSymbolImages)
+            foreach(Image symbolImage in rgbSymbolImages)
             {
-                image.gameObject.SetActive(false);
+                symbolImage.gameObject.SetActive(false);
             }
             // Shows only the symbol that matches the current colour; a block outside the table
             // gives -1 and fails on the array access.

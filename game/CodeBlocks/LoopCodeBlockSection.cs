@@ -179,9 +179,9 @@ namespace CodeBlocks
         internal void ReturnBlocksToLibrary()
         {
            
-            foreach (CodeBlockPanel tempPanel in containedCodeBlockPanelList)
+            foreach (CodeBlockPanel panel in containedCodeBlockPanelList)
             {
-                tempPanel.ReturnBlockToLibrary();
+                panel.ReturnBlockToLibrary();
             }
             containedCodeBlockPanelList.Clear();
         }
@@ -193,23 +193,23 @@ namespace CodeBlocks
         /// </summary>
         internal List<CodeBlockPanel> GetContainedCodeBlockPanels()
         {
-            List<CodeBlockPanel> tempList = new List<CodeBlockPanel>();
+            List<CodeBlockPanel> containedPanels = new List<CodeBlockPanel>();
             GameObject child = null;
-            CodeBlockPanel codeBlock = null;
+            CodeBlockPanel panel = null;
             int numOfLoopsAfterIndex = 1;
             int numOfEndLoopsAfterIndex = 0;
             for (int i = transform.GetSiblingIndex() + 1; i < transform.parent.childCount; i++)
             {
                 child = transform.parent.GetChild(i).gameObject;
-                codeBlock = child.GetComponent<CodeBlockPanel>();
-                if(codeBlock)
+                panel = child.GetComponent<CodeBlockPanel>();
+                if(panel)
                 {
-                    tempList.Add(codeBlock);
+                    containedPanels.Add(panel);
                 }
                 if(child.tag == "Loop")
                 {
                     numOfLoopsAfterIndex++;
-                    i = codeBlock.loopSection.endLoopPanel.transform.GetSiblingIndex() - 1;
+                    i = panel.loopSection.endLoopPanel.transform.GetSiblingIndex() - 1;
                 } else if (child.tag == "EndLoop")
                 {
                     numOfEndLoopsAfterIndex++;
@@ -221,13 +221,13 @@ namespace CodeBlocks
             }
             // An empty body shows the first-slot placeholder so a block can still be dropped into
             // the loop.
-            if (tempList.Count == 0)
+            if (containedPanels.Count == 0)
             {
                 codeBlockPanel.bottomDivider.placeholderObject.SetActive(true);
                 codeBlockPanel.bottomDivider.loopFirstPlaceholder = true;
             }
 
-            return tempList;
+            return containedPanels;
         }
 
         /// <summary>
@@ -259,8 +259,7 @@ namespace CodeBlocks
             {
                 // Only one condition is evaluated, so every counter is 0 or 1 when the mode is
                 // checked.
-                CodeBlockPanel codeBlock = conditionsCodeBlock;
-                if (((ConditionCodeBlock)codeBlock.codeBlock).Evaluate())
+                if (((ConditionCodeBlock)conditionsCodeBlock.codeBlock).Evaluate())
                 {
                     DisplayTick();
                     truesOccured++;

@@ -32,22 +32,22 @@ namespace Cube
             {
                 //Triggered when the player enters the editor
                 eventName = "Level_Editor_Open";
-                AnalyticsResult r = Analytics.CustomEvent(eventName, new Dictionary<string, object>
+                AnalyticsResult openResult = Analytics.CustomEvent(eventName, new Dictionary<string, object>
                 {
                     {"secondsInApplication", Time.realtimeSinceStartup }
                 });
-                Debug.Log($"Analytics Call: {eventName}. Result: {r}");
+                Debug.Log($"Analytics Call: {eventName}. Result: {openResult}");
                 // The first-open event is sent once per controller instance, and only together
                 // with a normal open event.
                 if (!hasEnteredEditor)
                 {
                     //Triggered when the player enters the editor for the first time
                     eventName = "Level_Editor_First_Opened";
-                    AnalyticsResult r2 = Analytics.CustomEvent(eventName, new Dictionary<string, object>
+                    AnalyticsResult firstOpenResult = Analytics.CustomEvent(eventName, new Dictionary<string, object>
                     {
                         {"secondsInApplication", Time.realtimeSinceStartup }
                     });
-                    Debug.Log($"Analytics Call: {eventName}. Result: {r2}");
+                    Debug.Log($"Analytics Call: {eventName}. Result: {firstOpenResult}");
                 }
                 hasEnteredEditor = true;
             }

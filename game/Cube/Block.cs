@@ -215,34 +215,34 @@ namespace Cube
         }
 
         /// <summary>
-        /// Despite the name, this returns a unit direction vector rather than Euler angles. An
-        /// unlisted direction returns up.
+        /// Returns a unit direction vector rather than Euler angles. An unlisted direction returns
+        /// up.
         /// </summary>
-        public static Vector3 GetEulerRotation(Direction direction)
+        public static Vector3 GetDirectionVector(Direction direction)
         {
-            Vector3 rotation = Vector3.up;
+            Vector3 directionVector = Vector3.up;
             switch (direction)
             {
                 case Direction.Up:
-                    rotation = Vector3.up;
+                    directionVector = Vector3.up;
                     break;
                 case Direction.Down:
-                    rotation = -Vector3.up;
+                    directionVector = -Vector3.up;
                     break;
                 case Direction.Left:
-                    rotation = -Vector3.right;
+                    directionVector = -Vector3.right;
                     break;
                 case Direction.Right:
-                    rotation = Vector3.right;
+                    directionVector = Vector3.right;
                     break;
                 case Direction.Forward:
-                    rotation = Vector3.forward;
+                    directionVector = Vector3.forward;
                     break;
                 case Direction.Back:
-                    rotation = -Vector3.forward;
+                    directionVector = -Vector3.forward;
                     break;
             }
-            return rotation;
+            return directionVector;
         }
         #endregion Directions!
     }

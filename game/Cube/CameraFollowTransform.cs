@@ -179,9 +179,9 @@ namespace Cube
             while (t < time)
             {
                 // Zooming in moves by the offset from where the zoom started, zooming out moves back by it.
-                Vector3 finalDirection = startPosition + (isZoomed.Value ? 1 : -1) * (camTransComputedForward + camTransComputedUpwards);
+                Vector3 zoomTargetPosition = startPosition + (isZoomed.Value ? 1 : -1) * (camTransComputedForward + camTransComputedUpwards);
 
-                _camTransform.localPosition = CubeMethods.MoveTowards(_camTransform.localPosition, finalDirection,
+                _camTransform.localPosition = CubeMethods.MoveTowards(_camTransform.localPosition, zoomTargetPosition,
                     distanceBetweenStartAndEnd * zoomDistance * Time.deltaTime / time, t, time, zoomCurve);
 
                 t += Time.deltaTime;

@@ -24,8 +24,8 @@ namespace Cube
         Color fadeColor;
         HashSet<MeshRenderer> raycastHitObjectList = new HashSet<MeshRenderer>();
 
-        private RaycastHit[] _rayCastResults1 = new RaycastHit[100];
-        private RaycastHit[] _rayCastResults2 = new RaycastHit[100];
+        private RaycastHit[] _lowerRayHits = new RaycastHit[100];
+        private RaycastHit[] _upperRayHits = new RaycastHit[100];
         [SerializeField]
         private LayerMask _layerMask;
 
@@ -65,17 +65,17 @@ namespace Cube
             var distance = (Vector3.Distance(cameraTransform.position, cameraFollow._followTransform.position) - _playerCubeSize);
             // Two rays at slightly different heights catch thin obstacles that one ray could slip
             // past. Each keeps at most 100 hits.
-            var size = Physics.RaycastNonAlloc(cameraTransform.position + cameraTransform.up * 0.05f, (cameraFollow._followTransform.position - cameraTransform.position), _rayCastResults1, distance, _layerMask);
-            var size2 = Physics.RaycastNonAlloc(cameraTransform.position + cameraTransform.up * 0.25f, (cameraFollow._followTransform.position - cameraTransform.position), _rayCastResults2, distance, _layerMask);
+            var lowerHitCount = Physics.RaycastNonAlloc(cameraTransform.position + cameraTransform.up * 0.05f, (cameraFollow._followTransform.position - cameraTransform.position), _lowerRayHits, distance, _layerMask);
+            var upperHitCount = Physics.RaycastNonAlloc(cameraTransform.position + cameraTransform.up * 0.25f, (cameraFollow._followTransform.position - cameraTransform.position), _upperRayHits, distance, _layerMask);
             
-            for (var i = 0; i < size; i++)
+            for (var i = 0; i < lowerHitCount; i++)
             {
-                ProcessHit(_rayCastResults1[i]);
+                ProcessHit(_lowerRayHits[i]);
             }
 
-            for (var i = 0; i < size2; i++)
+            for (var i = 0; i < upperHitCount; i++)
             {
-                ProcessHit(_rayCastResults2[i]);
+                ProcessHit(_upperRayHits[i]);
             }
 
             RemoveInvalidTransparencies();
@@ -119,9 +119,7 @@ namespace Cube
         // Filter logic for what counts as a transparent-able object
         private bool IsValidObject(RaycastHit hit)
         {
-            bool isValid = true;
-
-            return isValid;
+            return true;
         }
 
         internal void ClearTransparencies()

@@ -259,18 +259,18 @@ namespace Cube
 
             // Offset to the target; each non-zero axis adds 90 degrees of roll. For example
             // (1,0,0) means 90, and (1,-1,0) means 180, an edge wrap.
-            var ending = target - CurrentPosition;
+            var targetOffset = target - CurrentPosition;
 
             // How different rotations such as turning right and moving up
-            int numOfDegrees = MultiConditional.NumberOfConditionsMet(
+            int changedAxisCount = MultiConditional.NumberOfConditionsMet(
                 new List<bool> {
-                    ending.x != 0,
-                    ending.y != 0,
-                    ending.z != 0,
+                    targetOffset.x != 0,
+                    targetOffset.y != 0,
+                    targetOffset.z != 0,
 
                     }
             );
-            _rotationDistanceCube = numOfDegrees * _rotationPerSpace;
+            _rotationDistanceCube = changedAxisCount * _rotationPerSpace;
             _rotationDistanceCamera = 0f;
 
             // The pivot starts halfway along the move direction and halfway down, which is the
@@ -282,7 +282,7 @@ namespace Cube
             // for an upward climb, picks the roll axis and sets the camera turn.
             if (moveDownOnRotation.x != 0)
             {
-                if (ending.x == -moveDownOnRotation.x)
+                if (targetOffset.x == -moveDownOnRotation.x)
                 {
                     rotationPoint.x -= moveDownOnRotation.x;
                 }
@@ -298,18 +298,18 @@ namespace Cube
                 }
                 // Wrapping down past an edge turns the camera +90; a pure climb to the face above
                 // turns it -90; a flat step leaves it still.
-                if (ending.x == moveDownOnRotation.x)
+                if (targetOffset.x == moveDownOnRotation.x)
                 {
                     _rotationDistanceCamera = _rotationPerSpace;
                 }
-                else if (ending.x == -moveDownOnRotation.x && ending.y ==0 && ending.z ==0)
+                else if (targetOffset.x == -moveDownOnRotation.x && targetOffset.y ==0 && targetOffset.z ==0)
                 {
                     _rotationDistanceCamera = -_rotationPerSpace;
                 }
             }
             else if (moveDownOnRotation.y != 0)
             {
-                if (ending.y == -moveDownOnRotation.y)
+                if (targetOffset.y == -moveDownOnRotation.y)
                 {
                     rotationPoint.y -= moveDownOnRotation.y;
                 }
@@ -322,12 +322,12 @@ namespace Cube
                     rotationVector.x = -moveDownOnRotation.y * moveDirectionOnRotation.z;
                 }
 
-                if (ending.y == moveDownOnRotation.y)
+                if (targetOffset.y == moveDownOnRotation.y)
                 {
 
                     _rotationDistanceCamera = _rotationPerSpace;
                 }
-                else if (ending.y == -moveDownOnRotation.y && ending.x == 0 && ending.z == 0)
+                else if (targetOffset.y == -moveDownOnRotation.y && targetOffset.x == 0 && targetOffset.z == 0)
                 {
                     _rotationDistanceCamera = -_rotationPerSpace;
                 }
@@ -335,7 +335,7 @@ namespace Cube
             else if (moveDownOnRotation.z != 0)
             {
 
-                if (ending.z == -moveDownOnRotation.z)
+                if (targetOffset.z == -moveDownOnRotation.z)
                 {
                     rotationPoint.z -= moveDownOnRotation.z;
 
@@ -349,11 +349,11 @@ namespace Cube
                 {
                     rotationVector.x = moveDownOnRotation.z * moveDirectionOnRotation.y;
                 }
-                if (ending.z == moveDownOnRotation.z)
+                if (targetOffset.z == moveDownOnRotation.z)
                 {
                     _rotationDistanceCamera = _rotationPerSpace;
                 }
-                else if (ending.z == -moveDownOnRotation.z && ending.y == 0 && ending.x == 0)
+                else if (targetOffset.z == -moveDownOnRotation.z && targetOffset.y == 0 && targetOffset.x == 0)
                 {
                     _rotationDistanceCamera = -_rotationPerSpace;
                 }
@@ -388,8 +388,7 @@ namespace Cube
             {
                 // Movable cubes also update the level's block grid, so later position queries see
                 // them at the target.
-                Level _currentLevel = GameController.Instance._currentLevel;
-                _currentLevel.MoveBlock(CurrentPosition, target, this.gameObject);
+                GameController.Instance._currentLevel.MoveBlock(CurrentPosition, target, this.gameObject);
             }
 
             currentMovementDelay = 0;
@@ -401,8 +400,8 @@ namespace Cube
         /// </summary>
         private void GetRidOfAttachedPlatform()
         {
-            var completedBlockObjects = GetComponentsInChildren<BlockObject>();
-            foreach (var block in completedBlockObjects)
+            var childBlockObjects = GetComponentsInChildren<BlockObject>();
+            foreach (var block in childBlockObjects)
             {
                 if (block.gameObject != this.gameObject)
                 {
@@ -548,8 +547,7 @@ namespace Cube
 
             Block block = GameController.GetBlockAtPosition(targetPosition);
             Direction directionUnderPlayer = new Grid3(transform.up).ToDirection();
-            Surface underPlayerSurface = block.GetSurfaceInDirection(directionUnderPlayer);
-            return underPlayerSurface;
+            return block.GetSurfaceInDirection(directionUnderPlayer);
         }
 
         // Rotates the camera by a set delta angle of rotation in degrees

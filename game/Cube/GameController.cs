@@ -171,19 +171,19 @@ public class GameController: MonoBehaviour
 		Transform spawnSurfaceTransform = _currentLevel.SpawnSurface.WorldObject.transform;
 		// The cube is placed one unit out along the spawn surface's forward, and that axis becomes
 		// the cube's up, so it sits on top of the surface.
-		Vector3 SpawnSurfacePosition = spawnSurfaceTransform.position + spawnSurfaceTransform.forward;
+		Vector3 spawnPosition = spawnSurfaceTransform.position + spawnSurfaceTransform.forward;
 		Quaternion spawnRotation = Quaternion.LookRotation(spawnSurfaceTransform.up, spawnSurfaceTransform.forward);
 
 		GameObject playerCube = SpawnDependencies.Player;
 		playerCube.SetActive(true);
-		playerCube.transform.position = SpawnSurfacePosition;
+		playerCube.transform.position = spawnPosition;
 		playerCube.transform.rotation = spawnRotation;
 		playerCube.GetComponent<PlayerCube>().Reset();
 
 		CubeMovement playerCubeMovement = playerCube.GetComponent<CubeMovement>();
 		// The grid position and rotation are set to match the transform, so later moves start from
 		// the spawn point and not the previous level's state.
-		playerCubeMovement.currentPosition = new Grid3(SpawnSurfacePosition);
+		playerCubeMovement.currentPosition = new Grid3(spawnPosition);
 		playerCubeMovement.SetRotation(spawnRotation);
 		AudioController.PlaySFX(AudioClipList.GetSFXClip(SFXEnum.CubeEnterTriggered));
 
@@ -243,11 +243,11 @@ public class GameController: MonoBehaviour
 		// that hub's level-select panel, so level numbers are taken as running from 1 to that
 		// count.
 		int currentHub = Level.GetHubNumForLevelID(Instance._currentLevel.LevelName);
-		int currentLevel = Level.GetLevelNumForLevelID(Instance._currentLevel.LevelName);
+		int currentLevelNumber = Level.GetLevelNumForLevelID(Instance._currentLevel.LevelName);
 		int hubLevels = UI_LevelSelectMenu.Instance._hubPanelsMap[currentHub].levelButtonsMap.Count;
 
 		UI_LevelFinishedPanel finishPanelToOpen;
-		if(currentLevel == hubLevels)
+		if(currentLevelNumber == hubLevels)
 		{
 			finishPanelToOpen = SpawnDependencies.HubFinishPanel.GetComponent<UI_LevelFinishedPanel>();
 		}

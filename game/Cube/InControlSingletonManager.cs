@@ -56,10 +56,10 @@ namespace Cube
 
         private static void FillJoystickControlsList()
         {
-            foreach (TouchControl tc in Instance._touchControls)
+            foreach (TouchControl touchControl in Instance._touchControls)
             {
-                if (tc is TouchStickControl)
-                    Instance._joystickControls.Add(tc);
+                if (touchControl is TouchStickControl)
+                    Instance._joystickControls.Add(touchControl);
             }
         }
     }

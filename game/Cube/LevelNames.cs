@@ -25,14 +25,14 @@ namespace Cube
                 LevelIDs = new List<int>(model.LevelIDs);
         }
 
-        private string GetLevelName(Level level)
+        private string GetLevelFileName(Level level)
         {
             return "Level_" + level.LevelName + ".dat";
         }
 
         public void AddLevelName(Level level)
         {
-            AddLevelName(GetLevelName(level));
+            AddLevelName(GetLevelFileName(level));
         }
 
         public void AddLevelName(string levelName)
@@ -46,7 +46,7 @@ namespace Cube
 
         public void RemoveLevelName(Level level)
         {
-            RemoveLevelName(GetLevelName(level));
+            RemoveLevelName(GetLevelFileName(level));
         }
 
         public void RemoveLevelName(string levelName)

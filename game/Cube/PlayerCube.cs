@@ -71,8 +71,8 @@ namespace Cube
         {
             Destroy(blockClone);
             blockClone = null;
-            foreach (MeshRenderer mesh in renderers)
-                if (mesh != null) mesh.enabled = true;
+            foreach (MeshRenderer renderer in renderers)
+                if (renderer != null) renderer.enabled = true;
             renderers = null;
             movement.IsMoving = false;
             movement.isExitingOrEnteringLevel = false;

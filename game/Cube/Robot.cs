@@ -118,8 +118,6 @@ namespace Cube
         /// </summary>
         internal void CheckCurrentPositionState()
         {
-            bool buttonJustToggled = true;
-
             Surface currentSurface = GetSurfaceUnderCurrentPosition();
 
             // Terminal surfaces are never snapshotted; every other surface with an object is
@@ -154,7 +152,7 @@ namespace Cube
                     Debug.Log("Robot On Button");
                     // XOR with true flips the button each time the robot arrives, so stepping on
                     // twice returns it to off.
-                    currentSurface.WorldObject.GetComponent<ButtonSurface>().IsOn ^= buttonJustToggled;
+                    currentSurface.WorldObject.GetComponent<ButtonSurface>().IsOn ^= true;
                     break;
             }
         }

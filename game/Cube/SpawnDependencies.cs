@@ -25,7 +25,7 @@ public class SpawnDependencies: MonoBehaviour
 	[SerializeField] private UIController _optionsPanelPrefab;
 	public static UIController OptionsPanel;
 	[SerializeField] private UIController _creditsPanelPrefab;
-	public static UIController CreditsPanelPrefab;
+	public static UIController CreditsPanel;
 	[SerializeField] private UIController _surveyPanelPrefab;
 	public static UIController SurveyPanel;
 	[SerializeField] private GameObject _loadingPanelPrefab;
@@ -80,7 +80,7 @@ public class SpawnDependencies: MonoBehaviour
 		StartMenuPanel = SpawnUIObject(_startMenuPanelPrefab, transform);
 		LevelSelectPanel = SpawnUIObject(_levelSelectPanelPrefab, transform);
 		OptionsPanel = SpawnUIObject(_optionsPanelPrefab, transform);
-		CreditsPanelPrefab = SpawnUIObject(_creditsPanelPrefab, transform);
+		CreditsPanel = SpawnUIObject(_creditsPanelPrefab, transform);
 
 		CodeBlockInterfacePanel = SpawnObject(_codeBlockInterfacePanelPrefab, transform);
 
@@ -168,16 +168,16 @@ public class SpawnDependencies: MonoBehaviour
 	internal static void UnloadInterface()
 	{
 		// deactivate the terminal of each open block panel and destroy all panel objects
-		foreach (var v in Instance.CodeBlockInterfacePanelMap)
+		foreach (var terminalPanel in Instance.CodeBlockInterfacePanelMap)
 		{
 			// check if is active, and deactivate if needed
-			if (v.Value.activeInHierarchy)
+			if (terminalPanel.Value.activeInHierarchy)
 			{
 				// Only terminals whose panel is showing are closed before the panels are
 				// destroyed.
-				v.Key.DeactivateTerminal(false, true);
+				terminalPanel.Key.DeactivateTerminal(false, true);
 			}
-			Destroy(v.Value);
+			Destroy(terminalPanel.Value);
 		}
 		// The current panel is also among the map's values when it was spawned for a terminal.
 		Destroy(Instance.CodeBlockInterfacePanel.gameObject);

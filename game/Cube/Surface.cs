@@ -84,9 +84,9 @@ namespace Cube
             // Both open and close do nothing when there is no world object or it has no
             // AnimationHelper.
             if (WorldObject) {
-                AnimationHelper h = WorldObject.GetComponent<AnimationHelper>();
-                if (h) {
-                    h.PlayAnimationByName("Close");
+                AnimationHelper animationHelper = WorldObject.GetComponent<AnimationHelper>();
+                if (animationHelper) {
+                    animationHelper.PlayAnimationByName("Close");
                 }
             }
         }
@@ -94,9 +94,9 @@ namespace Cube
         public void Open3DIndicator()
         {
             if (WorldObject) {
-                AnimationHelper h = WorldObject.GetComponent<AnimationHelper>();
-                if (h) {
-                    h.PlayAnimationByName("Open");
+                AnimationHelper animationHelper = WorldObject.GetComponent<AnimationHelper>();
+                if (animationHelper) {
+                    animationHelper.PlayAnimationByName("Open");
                 }
             }
         }

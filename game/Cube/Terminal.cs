@@ -179,21 +179,21 @@ namespace Cube
 
         private void MoveBombsOnTick()
         {
-            BombMovement[] list = FindObjectsOfType<BombMovement>();
+            BombMovement[] bombs = FindObjectsOfType<BombMovement>();
 
-            foreach (BombMovement b in list)
+            foreach (BombMovement bomb in bombs)
             {
                 // Each bomb is cloned once, before its first move in a run, to keep its starting
                 // state for reset.
-                if (!bombStartingMap.ContainsKey(b.gameObject))
+                if (!bombStartingMap.ContainsKey(bomb.gameObject))
                 {
                     // Beside the bomb in the level, so that it goes with the level.
-                    GameObject startingClone = Instantiate(b.gameObject, b.transform.parent);
+                    GameObject startingClone = Instantiate(bomb.gameObject, bomb.transform.parent);
                     startingClone.SetActive(false);
-                    bombStartingMap.Add(b.gameObject, startingClone);
+                    bombStartingMap.Add(bomb.gameObject, startingClone);
                 }
 
-                b.Move(Grid3.Forward);
+                bomb.Move(Grid3.Forward);
             }
         }
 
@@ -230,12 +230,12 @@ namespace Cube
         {
             foreach (KeyValuePair<Surface, GameObject> kvp in surfaceStartingMap)
             {
-                Surface s = kvp.Key;
+                Surface surface = kvp.Key;
                 GameObject startingClone = kvp.Value;
                 // The surface keeps its identity and only its world object is swapped for the
                 // inactive clone.
-                Destroy(s.WorldObject);
-                s.WorldObject = startingClone;
+                Destroy(surface.WorldObject);
+                surface.WorldObject = startingClone;
 
                 startingClone.SetActive(true);
             }

@@ -166,10 +166,10 @@ namespace Cube
             // The argument tells UnPause whether this was the level-start tutorial.
             GameController.UnPause(Trigger == Trigger.LevelStart);
 
-            Terminal t = Terminal.currentActiveTerminal;
-            if (!t) return;
+            Terminal activeTerminal = Terminal.currentActiveTerminal;
+            if (!activeTerminal) return;
             // Hints are not shown again while the active terminal's sequence is still executing.
-            if (t.codeInterfacePanel && Terminal.currentActiveTerminal.codeInterfacePanel.sequence.isExecuting) return;
+            if (activeTerminal.codeInterfacePanel && Terminal.currentActiveTerminal.codeInterfacePanel.sequence.isExecuting) return;
             
             TutorialControl.Instance.ShowHints();
         }

@@ -144,7 +144,7 @@ namespace Cube
         /// Condition and Command types are rejected. The loop keeps overwriting the result, so the
         /// last matching panel wins, not the first.
         /// </summary>
-        LoopCodeBlockSection GetFirstBlockTypeInstancesInSequence(CodeBlock.CodeBlockType requiredCodeBlockType) {
+        LoopCodeBlockSection GetLastLoopSectionOfType(CodeBlock.CodeBlockType requiredCodeBlockType) {
             if (requiredCodeBlockType == CodeBlock.CodeBlockType.Condition || requiredCodeBlockType == CodeBlock.CodeBlockType.Command) {
                 throw new InvalidOperationException();
             }

@@ -45,9 +45,9 @@ namespace Cube
 
 			// Only direct children carrying a Tutorial are registered as candidates.
 			foreach (Transform child in transform) {
-                Tutorial t = child.GetComponent<Tutorial>();
-                if (t != null) {
-                    _tutorialPrefabs.Add(t);
+                Tutorial tutorial = child.GetComponent<Tutorial>();
+                if (tutorial != null) {
+                    _tutorialPrefabs.Add(tutorial);
                 }
 			}
 		}

@@ -69,8 +69,7 @@ namespace Cube
         private void _ShowLevels()
         {
             
-            var levelsObj = LevelListController.GetStandardLevels();
-            var levels = levelsObj.Levels;
+            var levels = LevelListController.GetStandardLevels().Levels;
 
             int hubNum, levelNum;
             UI_LevelSelectMenuButton levelButton;
@@ -91,14 +90,14 @@ namespace Cube
                     SetHubTranslatedLabel(hubPanel, hubNum);
 
                     _hubPanelsMap.Add(hubNum, hubPanel);
-                    foreach (var levelMap in hubLevels.Value)
+                    foreach (var levelEntry in hubLevels.Value)
                     {
-                        levelNum = levelMap.Key;
+                        levelNum = levelEntry.Key;
                         // Only the highest level number in a hub is marked last. For levels 1, 2
                         // and 3, only level 3 is marked.
-                        isLastLevel = hubLevels.Value.IndexOfValue(levelMap.Value) == hubLevels.Value.Count - 1;
+                        isLastLevel = hubLevels.Value.IndexOfValue(levelEntry.Value) == hubLevels.Value.Count - 1;
 
-                        hubPanel.AddLevelButton(levelMap.Value, isLastLevel);
+                        hubPanel.AddLevelButton(levelEntry.Value, isLastLevel);
                     }
                 }
             }

@@ -53,13 +53,11 @@ namespace Cube
             // 90.
             Vector3 diff = endPosition - startPosition;
             float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
-            Quaternion qx = Quaternion.AngleAxis(angle, Vector3.forward);
-            arrow.rectTransform.rotation = qx;
+            arrow.rectTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
             //set arrow length to equal distance between line's start position and end position
             float distance = Vector2.Distance(endPosition, startPosition - arrow.rectTransform.anchorMin);
-            float length = distance;
-            arrow.rectTransform.sizeDelta = new Vector2(length, arrow.rectTransform.sizeDelta.y);
+            arrow.rectTransform.sizeDelta = new Vector2(distance, arrow.rectTransform.sizeDelta.y);
         }
 
         internal void SetStartAndEnd(RectTransform start, RectTransform end)

@@ -79,7 +79,7 @@ namespace Cube
         }
         public static IEnumerator OpenCredits()
         {
-            return Instance.OpenTitleScreenMenu(SpawnDependencies.CreditsPanelPrefab);
+            return Instance.OpenTitleScreenMenu(SpawnDependencies.CreditsPanel);
         }
         public static IEnumerator OpenPause()
         {

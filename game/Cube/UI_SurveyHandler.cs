@@ -37,56 +37,56 @@ namespace Cube
         public SurveyIsMaori surveyIsMaori = SurveyIsMaori.Unanswered;
 
 
-        public void OnAgeToggleChangeButtonOne(bool isTrue)
+        public void OnAgeToggleChangeButtonOne(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyAge = SurveyAge.ZeroToThirteen;
         }
-        public void OnAgeToggleChangeButtonTwo(bool isTrue)
+        public void OnAgeToggleChangeButtonTwo(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyAge = SurveyAge.FourteenToNineteen;
         }
-        public void OnAgeToggleChangeButtonThree(bool isTrue)
+        public void OnAgeToggleChangeButtonThree(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyAge = SurveyAge.TwentyPlus;
         }
 
-        public void OnGenderToggleChangeButtonOne(bool isTrue)
+        public void OnGenderToggleChangeButtonOne(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyGender = SurveyGender.Male;
         }
-        public void OnGenderToggleChangeButtonTwo(bool isTrue)
+        public void OnGenderToggleChangeButtonTwo(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyGender = SurveyGender.Female;
         }
-        public void OnGenderToggleChangeButtonThree(bool isTrue)
+        public void OnGenderToggleChangeButtonThree(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyGender = SurveyGender.Other;
         }
-        public void OnGenderToggleChangeButtonFour(bool isTrue)
+        public void OnGenderToggleChangeButtonFour(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyGender = SurveyGender.DeclineToAnswer;
         }
 
-        public void OnIsMaoriToggleChangeButtonOne(bool isTrue)
+        public void OnIsMaoriToggleChangeButtonOne(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyIsMaori = SurveyIsMaori.Yes;
         }
-        public void OnIsMaoriToggleChangeButtonTwo(bool isTrue)
+        public void OnIsMaoriToggleChangeButtonTwo(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyIsMaori = SurveyIsMaori.No;
         }
-        public void OnIsMaoriToggleChangeButtonThree(bool isTrue)
+        public void OnIsMaoriToggleChangeButtonThree(bool isOn)
         {
-            if (isTrue)
+            if (isOn)
                 surveyIsMaori = SurveyIsMaori.DeclineToAnswer;
         }
 

@@ -23,7 +23,7 @@ namespace Cube.PlayerProfile
         /// </summary>
         void Awake() {
             // if there is already a value for this scriptableobject then apply it
-            if (PlayerPrefs.HasKey((string)playerPrefsKey)) {
+            if (PlayerPrefs.HasKey(playerPrefsKey)) {
                 AssignValue();
             }
         }
@@ -48,7 +48,7 @@ namespace Cube.PlayerProfile
             value.Value = PlayerPrefs.GetInt(playerPrefsKey) == 1;
         }
 
-        protected override void SaveValue<ScriptableValueBool>(ScriptableValueBool value) {
+        protected override void SaveValue<TG>(TG value) {
             PlayerPrefs.SetInt(playerPrefsKey, value ? 1 : 0);
         }
     }
@@ -59,7 +59,7 @@ namespace Cube.PlayerProfile
             value.Value = PlayerPrefs.GetFloat(playerPrefsKey);
         }
 
-        protected override void SaveValue<ScriptableValueFloat>(ScriptableValueFloat value) {
+        protected override void SaveValue<TG>(TG value) {
             PlayerPrefs.SetFloat(playerPrefsKey, value);
         }
     }
@@ -70,7 +70,7 @@ namespace Cube.PlayerProfile
             value.Value = PlayerPrefs.GetInt(playerPrefsKey);
         }
 
-        protected override void SaveValue<ScriptableValueInt>(ScriptableValueInt value) {
+        protected override void SaveValue<TG>(TG value) {
             PlayerPrefs.SetInt(playerPrefsKey, value);
         }
     }
@@ -81,7 +81,7 @@ namespace Cube.PlayerProfile
             value.Value = PlayerPrefs.GetString(playerPrefsKey);
         }
 
-        protected override void SaveValue<ScriptableValueString>(ScriptableValueString value) {
+        protected override void SaveValue<TG>(TG value) {
             PlayerPrefs.SetString(playerPrefsKey, value);
         }
     }
