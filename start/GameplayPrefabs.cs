@@ -48,7 +48,7 @@ public static class GameplayPrefabs
     }
 
     /// <summary>The rolling cube's transforms: it rolls itself, and moves relative to its camera view.</summary>
-    static void Roll(CubeMovement m, Transform rig, Transform view, BoolVariable zooming)
+    static void SetUpRolling(CubeMovement m, Transform rig, Transform view, BoolVariable zooming)
     {
         m.innerObject = Ui.Go("Inner", m.transform, typeof(MeshRenderer)).transform;
         Set(m, ("_moveTimePerSpace", 0.25f), ("_cubeTransform", m.transform), ("_cameraContainerTransform", rig),
@@ -71,7 +71,7 @@ public static class GameplayPrefabs
         cam.transform.localPosition = new Vector3(0, 5, -6);
         cam.transform.localRotation = Quaternion.Euler(35, 0, 0);
         var zooming = Asset<BoolVariable>("IsZooming");
-        Roll(p.GetComponent<CubeMovement>(), rig.transform, yaw.transform, zooming);
+        SetUpRolling(p.GetComponent<CubeMovement>(), rig.transform, yaw.transform, zooming);
         var follow = rig.GetComponent<CameraFollowTransform>();
         follow.zoomCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
         Set(follow, ("_maxMoveSpeed", 10f), ("_camContainerTransform", rig.transform), ("_yRotationTransform", yaw.transform),
@@ -124,7 +124,7 @@ public static class GameplayPrefabs
                 m.enabled = false;
                 var rig = Ui.Go("CameraContainer", b.transform, typeof(CameraFollowTransform));
                 rig.tag = "MovableCube";
-                Roll(m, rig.transform, Ui.Go("Heading", rig.transform).transform, Asset<BoolVariable>("IsZooming"));
+                SetUpRolling(m, rig.transform, Ui.Go("Heading", rig.transform).transform, Asset<BoolVariable>("IsZooming"));
                 break;
             case BlockTypes.RobotPlatform:
             case BlockTypes.RedRobotPlatform:

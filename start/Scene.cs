@@ -102,7 +102,7 @@ public static class Scene
         {
             EngineHost.MarkPrefab(root);
             var t = typeof(SpawnDependencies).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType;
-            Ui.Set(sd, field, t == typeof(GameObject) ? root : (object)root.GetComponent(t));
+            Ui.Set(sd, field, t == typeof(GameObject) ? root : root.GetComponent(t));
         }
         var player = GameplayPrefabs.Player();
         player.SetActive(false);

@@ -52,12 +52,12 @@ public class Session
             case "type":
                 // the first split of the words where both sides name something (a typed text need not)
                 var words = arg.Split(' ');
-                int k = Enumerable.Range(1, Math.Max(words.Length - 1, 0)).FirstOrDefault(i =>
+                int split = Enumerable.Range(1, Math.Max(words.Length - 1, 0)).FirstOrDefault(i =>
                     Find(string.Join(' ', words.Take(i)), false) && (parts[0] == "type" || Find(string.Join(' ', words.Skip(i)), false)));
-                var a = k > 0 ? Find(string.Join(' ', words.Take(k)), parts[0] == "type") : null;
-                if (!a) { error = "not found: " + arg; break; }
-                if (parts[0] == "type") StandInDevice.Type(a, string.Join(' ', words.Skip(k)));
-                else StandInDevice.Drag(a, Gap(Find(string.Join(' ', words.Skip(k)), false)));
+                var firstObject = split > 0 ? Find(string.Join(' ', words.Take(split)), parts[0] == "type") : null;
+                if (!firstObject) { error = "not found: " + arg; break; }
+                if (parts[0] == "type") StandInDevice.Type(firstObject, string.Join(' ', words.Skip(split)));
+                else StandInDevice.Drag(firstObject, Gap(Find(string.Join(' ', words.Skip(split)), false)));
                 break;
             default: error = "unknown command: " + parts[0]; break;
         }
@@ -86,13 +86,13 @@ public class Session
         var named = EngineHost.SceneObjects.Where(g => Name(g) == nameOrLabel && Visible(g.transform));
         var labelled = EngineHost.SceneObjects.SelectMany(g => g.GetComponents<Component>()).Where(t => Plain(t) == nameOrLabel && Visible(t))
             .Select(t => t.GetComponentInParent<Selectable>()?.gameObject ?? t.gameObject);
-        int Aim(GameObject g) => g.GetComponentInParent<CodeBlockPanel>() is CodeBlockPanel p ? (bool)Ui.Get(p, "isPlaceholder") ? 1 : (bool)Ui.Get(p, "inLibrary") ? 0 : 2 : 0;
+        int CodeBlockRank(GameObject g) => g.GetComponentInParent<CodeBlockPanel>() is CodeBlockPanel p ? (bool)Ui.Get(p, "isPlaceholder") ? 1 : (bool)Ui.Get(p, "inLibrary") ? 0 : 2 : 0;
         bool Holds(Transform t, string scope) => Name(t.gameObject) == scope || t.GetComponentsInChildren<Component>().Any(c => Plain(c) == scope && Visible(c));
         // how many parents up the farthest scope is met, or -1
         int Reach(GameObject g) => scopes[..^1].Select(scope => g.GetComponentsInParent<Transform>(true).ToList().FindIndex(t => Holds(t, scope)))
             .Aggregate(0, (a, k) => a < 0 || k < 0 ? -1 : Math.Max(a, k));
         return named.Concat(labelled).Where(g => Reach(g) >= 0).OrderBy(g => click && g.GetComponent<Selectable>() is Selectable s && !s.IsInteractable() ? 1 : 0)
-            .ThenBy(Aim).ThenBy(Reach).FirstOrDefault();
+            .ThenBy(CodeBlockRank).ThenBy(Reach).FirstOrDefault();
     }
 
     /// <summary>A drop aimed at a placed code block goes into the gap under it (under a loop's top: into the loop; under its End: after it).</summary>

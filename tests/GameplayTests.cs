@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Moving the cube, the camera, collectables, terminals, programs and the robot (issue 10), played through the start in the
+/// <summary>Moving the cube, the camera, collectables, terminals, programs and the robot, played through the start in the
 /// shipped levels (README.md).</summary>
-public class GameplayJobsTests
+public class GameplayTests
 {
     static readonly string[] ToTerminal12 = Enumerable.Repeat("key W", 9).ToArray();
 

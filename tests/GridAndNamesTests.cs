@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: grid cells from positions, directions as steps, and level ids "Hub H - L".</summary>
+/// <summary>The rules the other tests rest on: grid cells from positions, directions as steps, and level ids "Hub H - L".</summary>
 public class GridAndNamesTests
 {
     [Theory]
@@ -26,9 +26,9 @@ public class GridAndNamesTests
     public void EachDirectionIsTheUnitStepBlocksFaceAndBack(Direction direction)
     {
         Grid3 step = Grid3.DirectionToGrid3(direction);
-        Assert.Equal(Block.GetEulerRotation(direction), step.ToVector3());
+        Assert.Equal(Block.GetDirectionVector(direction), step.ToVector3());
         Assert.Equal(direction, step.ToDirection());
-        Assert.Equal(direction, new Grid3(Block.GetEulerRotation(direction) * 0.9f).ToDirection());
+        Assert.Equal(direction, new Grid3(Block.GetDirectionVector(direction) * 0.9f).ToDirection());
     }
 
     [Theory]

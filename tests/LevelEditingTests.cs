@@ -7,7 +7,7 @@ using GarviZo;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The level-editing calls (jobs L1 to L8), in the editor, saving under a fresh streaming-assets folder.</summary>
+/// <summary>The level-editing calls, in the editor, saving under a fresh streaming-assets folder.</summary>
 public class LevelEditingTests : IDisposable
 {
     int _updates;

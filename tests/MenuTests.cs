@@ -6,8 +6,8 @@ using Cube;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start menu, level select, options, credits, pause and the end-of-level panels (issue 9), played through the start.</summary>
-public class MenuJobsTests : IDisposable
+/// <summary>The start menu, level select, options, credits, pause and the end-of-level panels, played through the start.</summary>
+public class MenuTests : IDisposable
 {
     /// <summary>The shipped levels (README.md) played through: hub 1 level 1's start tutorial, then each
     /// level from its spawn to the moment its finished panel opens (its buttons not yet shown).</summary>
@@ -23,7 +23,7 @@ public class MenuJobsTests : IDisposable
     /// <summary>Each level load and unload, and whether the transition covered the screen as it happened.</summary>
     readonly List<string> _loads = new List<string>();
 
-    public MenuJobsTests()
+    public MenuTests()
     {
         LevelLoader.LevelLoaded += Loaded;
         LevelLoader.LevelUnloaded += Unloaded;

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Tutorials and hints, sound and settings, language, survey, links and the debug helpers (issue 11), played through the start.</summary>
+/// <summary>Tutorials and hints, sound and settings, language, survey, links and the debug helpers, played through the start.</summary>
 public class TutorialsAndSettingsTests
 {
     /// <summary>What the stand-ins print (analytics events, opened addresses) while the commands run.</summary>

@@ -37,25 +37,25 @@ namespace UnityEngine
             GameObject drag = Handler<IDragHandler>(from) ?? Handler<IBeginDragHandler>(from);
             ped.pointerDrag = drag;
             ped.eligibleForClick = false;
-            Vector2 b = ped.position;
+            Vector2 dropPoint = ped.position;
             if (drag)
             {
                 ped.dragging = true;
                 Send<IBeginDragHandler>(drag, ped, (h, e) => h.OnBeginDrag(e));
                 UIScreen.Apply();
-                Vector2 a = ped.position;
-                b = UIScreen.ScreenPoint(to);
+                Vector2 startPoint = ped.position;
+                dropPoint = UIScreen.ScreenPoint(to);
                 for (int i = 1; i <= DragSteps; i++)
                 {
                     float k = (float)i / DragSteps;
-                    MoveTo(ped, new Vector2(a.x + (b.x - a.x) * k, a.y + (b.y - a.y) * k));
+                    MoveTo(ped, new Vector2(startPoint.x + (dropPoint.x - startPoint.x) * k, startPoint.y + (dropPoint.y - startPoint.y) * k));
                     Send<IDragHandler>(drag, ped, (h, e) => h.OnDrag(e));
                 }
             }
             Send<IPointerUpHandler>(ped.pointerPress, ped, (h, e) => h.OnPointerUp(e));
             if (!drag) return;
             var under = new List<RaycastResult>();
-            UIScreen.Raycast(b, under);
+            UIScreen.Raycast(dropPoint, under);
             List<GameObject> candidates = under.ConvertAll(r => r.gameObject);
             candidates.Add(to);
             foreach (GameObject go in candidates)
@@ -71,10 +71,10 @@ namespace UnityEngine
         }
 
         // Text typed into an InputField (focus, new text, end of edit); on a TMP_Dropdown it picks the option with that text.
-        public static void Type(GameObject inputField, string text)
+        public static void Type(GameObject target, string text)
         {
-            InputField field = inputField.GetComponent<InputField>();
-            if (!field) field = inputField.GetComponentInChildren<InputField>();
+            InputField field = target.GetComponent<InputField>();
+            if (!field) field = target.GetComponentInChildren<InputField>();
             if (field)
             {
                 field.ActivateInputField();
@@ -83,7 +83,7 @@ namespace UnityEngine
                 field.DeactivateInputField();
                 return;
             }
-            TMPro.TMP_Dropdown dropdown = inputField.GetComponent<TMPro.TMP_Dropdown>();
+            TMPro.TMP_Dropdown dropdown = target.GetComponent<TMPro.TMP_Dropdown>();
             if (dropdown && dropdown.IsActive() && dropdown.IsInteractable())
             {
                 int index = dropdown.options.FindIndex(o => o.text == text);

@@ -16,11 +16,11 @@ namespace UnityEngine.UI
             RectTransform rt = t as RectTransform;
             Vector2 s = rt == null ? Vector2.zero : rt.rect.width != 0f || rt.rect.height != 0f ? rt.rect.size : rt.sizeDelta;
             if (s.x != 0f && s.y != 0f) return s;
-            Vector2 f;
-            if (t.parent == null || IsRootCanvas(t)) f = new Vector2(Screen.width, Screen.height);
-            else if (InLayout(t)) f = DefaultSize;
-            else f = Size(t.parent);
-            return new Vector2(s.x != 0f ? s.x : f.x, s.y != 0f ? s.y : f.y);
+            Vector2 fallback;
+            if (t.parent == null || IsRootCanvas(t)) fallback = new Vector2(Screen.width, Screen.height);
+            else if (InLayout(t)) fallback = DefaultSize;
+            else fallback = Size(t.parent);
+            return new Vector2(s.x != 0f ? s.x : fallback.x, s.y != 0f ? s.y : fallback.y);
         }
 
         internal static Rect ScreenRect(Transform t)

@@ -386,9 +386,9 @@ namespace UnityEngine
             foreach (var c in src._components)
             {
                 if (c is Transform) continue;
-                var k = CreateComponent(go, c.GetType());
-                if (c is Behaviour b) ((Behaviour)k)._enabled = b._enabled;
-                map[c] = k;
+                var copy = CreateComponent(go, c.GetType());
+                if (c is Behaviour b) ((Behaviour)copy)._enabled = b._enabled;
+                map[c] = copy;
             }
             foreach (var ch in src._transform._children)
             {
